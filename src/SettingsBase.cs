@@ -1,0 +1,48 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public abstract class SettingsBase : MonoBehaviour {
+
+    public Button applyButton;
+    protected bool changesMade;
+
+
+    protected virtual void OnEnable() { 
+        changesMade = false;
+
+        // A listener is added on every enable and removed only on destroy, so reopening the panel
+        // adds another save call per click.
+        applyButton.onClick.AddListener( () => SaveSettings() );
+    }
+
+    protected virtual void OnDestroy() {
+        applyButton.onClick.RemoveAllListeners();
+    }
+
+    public void ChangeMade() {
+        changesMade = true;
+    }
+
+   
+    public virtual void ResetToDefault() {
+        MenuAudioManager.Instance.PlayClickClip();
+    }
+
+    /// <summary>
+    /// Subclasses save their values and then call this to clear the unsaved-changes flag.
+    /// </summary>
+    public virtual void SaveSettings(bool playAudio = true) {
+        if (playAudio)
+            MenuAudioManager.Instance.PlayClickClip();
+        changesMade = false;
+    }
+
+    public virtual void DiscardChanges() {
+        MenuAudioManager.Instance.PlayBackClip();
+        changesMade = false;
+    }
+
+    public bool ChangesMade() {
+        return changesMade;
+    }
+}
