@@ -210,7 +210,7 @@ public class AlterSpeed : MonoBehaviour
 
     private IEnumerator StopBounceSpeed(float delay)
     {
-        yield return new WaitForSeconds(1f);
+        yield return new WaitForSeconds(delay);
         bounceSpeed = false;
     }
 

@@ -32,8 +32,7 @@ public static class Blackboard
     public static void PutKey(string key, bool value)
     {
         Init();
-        // Dictionary.Add throws on an existing key, so remove a key before putting it again.
-        Data.Add(key, value);
+        Data[key] = value;
     }
 
     public static void RemoveKey(string key)

@@ -1186,6 +1186,14 @@ public class EnvironmentController : MonoBehaviour
 
             LoadingManager loader = LoadingManager.instance;
 
+			GameInstantiator gameInstantiator = FindObjectOfType<GameInstantiator>();
+			if (gameInstantiator != null)
+				gameInstantiator.RecordLevelComplete(true, levelComplete);
+
+			SpeedrunLevelOrderGenerator speedrun = FindObjectOfType<SpeedrunLevelOrderGenerator>();
+			if (speedrun != null)
+				speedrun.FinishLevel(levelComplete);
+
 		    if (loader != null)
 		    {
 				GameObject scoreSystem = GameObject.Find("ScoreSystem");

@@ -38,7 +38,7 @@ public class GameInstantiator : MonoBehaviour {
 	bool analyticsUploaded; // To prevent uploading analytics more than once
 
 	public enum GameMode {
-		TimeAttack, Tutorial, SingleLevel, BonusLevel, Story, ScoreScreenNoScore, Speedrun, Ignore
+		TimeAttack, Tutorial, SingleLevel, BonusLevel, Story, ScoreScreenNoScore, Speedrun, Ignore, None
 	}
 
 	private void Awake() {

@@ -147,14 +147,14 @@ public class ObstacleWallBehaviour : MonoBehaviour
 	{
 		if (col.gameObject.name == "Projectile(Clone)")
 		{
-			// Default is the speedy (blue) shot. During the grace period each wall also accepts
+			// Speedy is the blue shot. During the grace period each wall also accepts
 			// the previous colour in the cycle, e.g. a speedy wall also dies to sticky.
 			PlayerProjectile.ProjectileType projType = col.gameObject.GetComponent<PlayerProjectile>().type;	// Check the projectiles type
 			// If speedy wall
 			if (type == Obstacle.obstacleType.speedy)
 			{
 				// If speedy is hit by speedy or by sticky within the grace period
-				if (projType == PlayerProjectile.ProjectileType.Default || (projType == PlayerProjectile.ProjectileType.Sticky && gracePeriod))
+				if (projType == PlayerProjectile.ProjectileType.Speedy || (projType == PlayerProjectile.ProjectileType.Sticky && gracePeriod))
 				{
 					destroySpeedy.SetActive(true);
 					ParticleSystem.EmissionModule em = destroySpeedy.GetComponentInChildren<ParticleSystem>().emission;
@@ -169,7 +169,7 @@ public class ObstacleWallBehaviour : MonoBehaviour
 			else if (type == Obstacle.obstacleType.bouncy)
 			{
 				// If bouncy is hit by bouncy or by speedy within the grace period
-				if (projType == PlayerProjectile.ProjectileType.Bouncy || (projType == PlayerProjectile.ProjectileType.Default && gracePeriod))
+				if (projType == PlayerProjectile.ProjectileType.Bouncy || (projType == PlayerProjectile.ProjectileType.Speedy && gracePeriod))
 				{
 					destroyBouncy.SetActive(true);
 					ParticleSystem.EmissionModule em = destroyBouncy.GetComponentInChildren<ParticleSystem>().emission;

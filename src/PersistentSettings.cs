@@ -36,14 +36,14 @@ public class PersistentSettings : MonoBehaviour
 
 	void CheckPostProcessingProfile()
 	{
-		if (PlayerPrefs.HasKey("AntiAliasing"))
+		if (PlayerPrefs.HasKey("antialiasing"))
 		{
-			AntiAliasingOn = PlayerPrefs.GetInt("AntiAliasing") != 0;
+			AntiAliasingOn = PlayerPrefs.GetInt("antialiasing") != 0;
 		}
 		else
 		{
 			// First run stores 1 (on) but AntiAliasingOn stays false until the next load.
-			PlayerPrefs.SetInt("AntiAliasing", 1);
+			PlayerPrefs.SetInt("antialiasing", 1);
 		}
 	}
 }

@@ -43,8 +43,6 @@ public class PlayerInput : MonoBehaviour
 		}
 
 		CreateCharacterActions();
-		// The handler is attached only to the set built in Start; a set rebuilt by UpdateBindings
-		// does not get it.
 		characterActions.OnLastInputTypeChanged += obj => ActiveDeviceChanged(obj);
 	}
 
@@ -82,7 +80,9 @@ public class PlayerInput : MonoBehaviour
 
 	public void UpdateBindings()
 	{
+		characterActions.Destroy();
 		CreateCharacterActions();
+		characterActions.OnLastInputTypeChanged += obj => ActiveDeviceChanged(obj);
 	}
 
 	void Update () 

@@ -687,7 +687,7 @@ public class PlayerMovement : MonoBehaviour
             //if the player collides with the bouncy surface and it may bounce on enter
             if (modifiedProperties.bouncy == true && !modifiedProperties.DontBounceOnEnter)
             {
-                BeginBounce(collision, platform, modifiedProperties.bouncy);
+                BeginBounce(collision, platform, modifiedProperties.ramp);
             }
 
             //if the player collides with the sticky surface

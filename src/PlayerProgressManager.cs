@@ -213,7 +213,7 @@ public class PlayerProgressManager : MonoBehaviour {
         //Check if the scene is a story level
         if(LevelNames.CheckStoryLevelName(sceneName)) {
             UnlockStoryLevel(LevelNames.GetStoryLevelIndex(sceneName));
-        } else if(LevelNames.CheckStoryLevelName(sceneName)) { //Check if the scene is a bonus level
+        } else if(LevelNames.CheckBonusLevelName(sceneName)) { //Check if the scene is a bonus level
             UnlockBonusLevel(LevelNames.GetBonusLevelIndex(sceneName));
         }
 

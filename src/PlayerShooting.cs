@@ -265,6 +265,7 @@ public class PlayerShooting : MonoBehaviour
     /// </summary>
     public void ActivateGun()
     {
+        gun.SetActive(true);
 
         //Reset and activate no power ups state
         anim.Play("No Power");

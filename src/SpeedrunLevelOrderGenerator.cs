@@ -234,9 +234,8 @@ public class SpeedrunLevelOrderGenerator : MonoBehaviour
 
     private List<string> RandomizeWithSeed(List<string> levels, string seed)
     {
-        // The same seed string yields the same hash and therefore the same shuffle, within a
-        // runtime whose string hashing is stable.
-        System.Random rng = new System.Random(seed.GetHashCode());
+        // The same seed string yields the same hash and therefore the same shuffle, in every run.
+        System.Random rng = new System.Random(SeedHash(seed));
         givenSeed = seed;
         return RandomizeLevels(levels, rng);
     }
@@ -247,7 +246,13 @@ public class SpeedrunLevelOrderGenerator : MonoBehaviour
         // An unseeded run still makes a numeric seed string and shuffles from its hash, so the
         // order can be reproduced by entering that seed.
         givenSeed = rng.Next(10000000, 999999999).ToString();
-        return RandomizeLevels(levels, new System.Random(givenSeed.GetHashCode()));
+        return RandomizeLevels(levels, new System.Random(SeedHash(givenSeed)));
+    }
+
+    // A string's GetHashCode changes from one process to the next; this 31*h+c hash does not.
+    private static int SeedHash(string seed)
+    {
+        return seed.Aggregate(0, (hash, c) => unchecked(31 * hash + c));
     }
 
     private List<string> RandomizeLevels(List<string> levels, System.Random rng) 
@@ -260,6 +265,7 @@ public class SpeedrunLevelOrderGenerator : MonoBehaviour
 
     public void EndSpeedrun()
     {
+        speedrunFinished = true;
         ShowTimerPanel(false);
         Preferences.SetStringPreference(Preferences.Preference.LastCompletedSpeedrun, givenSeed);
         LoadingManager.instance.LoadLevel("ScoreScreenSpeedrun");

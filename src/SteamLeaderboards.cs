@@ -132,7 +132,7 @@ public static class SteamLeaderboards
         leaderboardListAvailable = false;
     }
 
-    public static void RetrieveTopScores(int rangeStart, int rangeEnd, ELeaderboardDataRequest requestType)
+    public static void RetrieveTopScores(int rangeStart, int rangeEnd, ELeaderboardDataRequest requestType = ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal)
     {
         if (!initialized)
         {

@@ -251,11 +251,11 @@ public class Switch : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Default projectiles match blue, Sticky yellow and Bouncy red.
+	/// Speedy projectiles match blue, Sticky yellow and Bouncy red.
 	/// </summary>
 	bool CheckSwitchHit(PlayerProjectile.ProjectileType projType)
 	{
-		return (projType == PlayerProjectile.ProjectileType.Default && blueTrigger)
+		return (projType == PlayerProjectile.ProjectileType.Speedy && blueTrigger)
 	      		|| (projType == PlayerProjectile.ProjectileType.Sticky && yellowTrigger)
 	      		|| (projType == PlayerProjectile.ProjectileType.Bouncy && redTrigger);
 	}
