@@ -1,0 +1,294 @@
+using System;
+using System.Linq;
+using InControl;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class PlayTests : GameTest {
+	static void LookWithoutSmoothing(float sensitivity) {
+		Preferences.SetFloatPreference(Preferences.Preference.MouseSensitivity, sensitivity);
+		Preferences.SetBoolPreference(Preferences.Preference.LookSmoothing, false);
+	}
+
+	static float HorizontalSpeed() {
+		Vector3 v = PlayScene.Body.velocity;
+		return new Vector2(v.x, v.z).magnitude;
+	}
+
+	// 16. Move and look
+
+	[Fact]
+	public void Job16_MoveAndLook_TheMouseTurnsThePlayerAndWMovesItThatWayUpToTheSpeedCap() {
+		LookWithoutSmoothing(2f);
+		PlayScene.Start();
+
+		PlayScene.Mouse("Mouse X", 1f, 15);
+		Vector3 from = PlayScene.Player.transform.position;
+		PlayScene.Hold(KeyCode.W, 0.6f);
+		Vector3 moved = PlayScene.Player.transform.position - from;
+
+		Assert.Equal(30f, PlayScene.Player.transform.eulerAngles.y, 3);
+		Assert.InRange(Math.Atan2(moved.x, moved.z) * 180 / Math.PI, 29, 31);
+		Assert.InRange(HorizontalSpeed(), 11f, 13f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData(false, true, -90f)]
+	[InlineData(true, true, 90f)]
+	[InlineData(false, false, -90f)]
+	public void Job16_Look_MouseUpPitchesUpOrDownWhenInvertedAndStopsAtTheClamp(bool invert, bool smoothing, float pitch) {
+		Preferences.SetBoolPreference(Preferences.Preference.MouseInvertVertical, invert);
+		Preferences.SetBoolPreference(Preferences.Preference.LookSmoothing, smoothing);
+		PlayScene.Start();
+
+		PlayScene.Mouse("Mouse Y", 1f, 50);
+		PlayScene.Run(0.5f);
+
+		Assert.Equal(pitch, PlayScene.Player.GetComponentInChildren<MouseLook>().currentXRotation, 1);
+	}
+
+	[Fact]
+	public void Job16_SpeedCap_RisesAtOnceOnASpeedyFloorAndFallsTwoPerSecondAfter() {
+		PlatformProperties speedy = null;
+		PlayScene.Start(() => {
+			speedy = PlayScene.Platform("Floor", new Vector3(20f, -0.5f, 0f), new Vector3(10f, 1f, 10f));
+			speedy.speedy = true;
+		});
+		PlayScene.Teleport(new Vector3(20f, 1f, 0f));
+		Assert.Equal(PlayScene.Movement.speedyMaxSpeed, PlayScene.Movement.currentMaxSpeed);
+
+		PlayScene.Teleport(new Vector3(0f, 1f, 0f));
+		PlayScene.Run(1f);
+
+		Assert.Equal(PlayScene.Movement.speedyMaxSpeed - 2.2f, PlayScene.Movement.currentMaxSpeed, 1);
+	}
+
+	// 17. Jump
+
+	[Fact]
+	public void Job17_Jump_SpaceLiftsThePlayerOffTheFloorAndItLandsAgain() {
+		PlayScene.Start();
+
+		PlayScene.Hold(KeyCode.Space, 0.1f);
+		PlayScene.Run(0.3f);
+		Assert.False(PlayScene.Movement.grounded);
+		Assert.InRange(PlayScene.Player.transform.position.y, 3f, 5f);
+
+		PlayScene.Run(1.5f);
+		Assert.True(PlayScene.Movement.grounded);
+		Assert.Equal(GameScenes.StartPosition.y, PlayScene.Player.transform.position.y, 1);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData(false, 0.06f, true)]
+	[InlineData(false, 0.3f, false)]
+	[InlineData(true, 0.06f, false)]
+	public void Job17_JumpInTheAir_OnlyWithinCoyoteTimeAfterWalkingOffAndNeverTwice(bool jumpedOff, float after, bool jumps) {
+		PlayScene.Start();
+		PlayScene.Teleport(new Vector3(0f, 1f, GameScenes.GapStartZ - 1f));
+		if (jumpedOff) Host.Tap(KeyCode.Space);
+		PlayScene.Player.transform.position += new Vector3(0f, 0f, 2f);
+		PlayScene.Run(after);
+
+		float before = PlayScene.Body.velocity.y;
+		Host.Tap(KeyCode.Space);
+
+		Assert.Equal(jumps, PlayScene.Body.velocity.y - before > 5f);
+	}
+
+	static ModifiableWall StickToWall() {
+		ModifiableWall wall = null;
+		PlayScene.Start(() => wall = PlayScene.StickyWall(3f, 5f, 15f));
+		PlayScene.Teleport(new Vector3(2f, 4f, 10f));
+		Host.CollisionEnter(PlayScene.Player, wall.gameObject, Vector3.left);
+		return wall;
+	}
+
+	[Fact]
+	public void Job17_StickyWallJump_SpacePushesThePlayerOffAndAwayFromTheWall() {
+		StickToWall();
+		PlayScene.Run(0.2f);
+
+		Host.Tap(KeyCode.Space);
+
+		Assert.InRange(PlayScene.Body.velocity.x, -12f, -5f);
+		Assert.InRange(PlayScene.Body.velocity.y, 5f, 12f);
+	}
+
+	// 19. Powered platforms
+
+	[Fact]
+	public void Job19_StickyWall_HoldsThePlayerUpAndWMovesItAlongTheWall() {
+		StickToWall();
+		float y = PlayScene.Player.transform.position.y;
+		PlayScene.Run(0.5f);
+		Assert.True(PlayScene.Movement.onSticky);
+		Assert.Equal(y, PlayScene.Player.transform.position.y, 2);
+
+		PlayScene.Hold(KeyCode.W, 0.5f);
+
+		Assert.InRange(PlayScene.Player.transform.position.z, 12f, 20f);
+		Assert.True(PlayScene.Player.transform.position.y >= y);
+	}
+
+	// 18. Shoot
+
+	static PlayerProjectile ShotInFlight() {
+		return Object.FindObjectsOfType<PlayerProjectile>().SingleOrDefault(p => p.GetComponent<Rigidbody>().velocity != Vector3.zero);
+	}
+
+	[Fact]
+	public void Job18_Shoot_FireSpeedySelectsThePowerAndLaunchesAPooledShotAtTheAimedPoint() {
+		PlayScene.Start(() => PlayScene.Platform("Wall", new Vector3(0f, 5f, 20.5f), new Vector3(10f, 10f, 1f)));
+		Transform muzzle = PlayScene.Player.GetComponentInChildren<ProjectileManager>().transform;
+		muzzle.localPosition = new Vector3(0.4f, -0.3f, 0.5f);
+		PlayScene.Shooting.EnablePower("Speedy");
+		PlayScene.Shooting.EnablePower("Bouncy");
+
+		Host.Tap(KeyCode.Mouse0);
+		Assert.True(Host.Until(() => ShotInFlight() != null, 1f));
+
+		Vector3 aimed = new Vector3(0f, PlayScene.Player.GetComponentInChildren<Camera>().transform.position.y, 20f);
+		PlayerProjectile shot = ShotInFlight();
+		Assert.Equal(PlayerShooting.firingMode.Speedy, PlayScene.Shooting.GetCurrentFiringMode());
+		Assert.Equal(PlayerProjectile.ProjectileType.Speedy, shot.type);
+		Assert.Null(shot.transform.parent);
+		Vector3 toAim = (aimed - muzzle.position).normalized;
+		Assert.Equal(1f, Vector3.Dot(shot.GetComponent<Rigidbody>().velocity.normalized, toAim), 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job18_APowerNotOwnedDoesNotFire() {
+		PlayScene.Start();
+		PlayScene.Shooting.EnablePower("Bouncy");
+
+		Host.Tap(KeyCode.Mouse0);
+		PlayScene.Run(0.2f);
+
+		Assert.Null(ShotInFlight());
+		Assert.Equal(PlayerShooting.firingMode.bouncy, PlayScene.Shooting.GetCurrentFiringMode());
+	}
+
+	[Fact]
+	public void Job18_ThePoolHoldsThreeShotsInFlightAndDropsAFourth() {
+		PlayScene.Start();
+		PlayScene.Shooting.EnablePower("Speedy");
+
+		for (int i = 0; i < 4; i++) Host.Tap(KeyCode.Mouse0);
+		PlayScene.Run(0.2f);
+
+		Assert.Equal(3, Object.FindObjectsOfType<PlayerProjectile>().Length);
+	}
+
+	[Fact]
+	public void Job18_AGunPickedUpFires() {
+		PlayScene.Start(() => PlayScene.Trigger("GunPickUp", new Vector3(0f, 1f, 3f), Vector3.one).AddComponent<GunPickUp>());
+		PlayScene.Shooting.gun.SetActive(false);
+		PlayScene.Shooting.EnablePower("Speedy");
+
+		PlayScene.Hold(KeyCode.W, 0.5f);
+		Assert.Null(GameObject.Find("GunPickUp"));
+		Host.Tap(KeyCode.Mouse0);
+
+		Assert.True(Host.Until(() => ShotInFlight() != null, 1f));
+	}
+
+	// 19. Powered platforms
+
+	static PlatformProperties ShootTheFloorAhead(KeyCode key, string power, bool locked = false) {
+		LookWithoutSmoothing(5f);
+		PlatformProperties floor = null;
+		PlayScene.Start(() => {
+			floor = PlayScene.Platform("Floor", new Vector3(20f, -0.5f, 12.5f), new Vector3(10f, 1f, 35f));
+			floor.Locked = locked;
+		});
+		PlayScene.Teleport(new Vector3(20f, 1f, 0f));
+		PlayScene.Shooting.EnablePower(power);
+		PlayScene.Mouse("Mouse Y", -1f, 6);
+		Host.Tap(key);
+		PlayScene.Run(0.3f);
+		return floor;
+	}
+
+	[Fact]
+	public void Job19_PoweredPlatforms_ASpeedyShotFloorSpeedsThePlayerUp() {
+		PlatformProperties floor = ShootTheFloorAhead(KeyCode.Mouse0, "Speedy");
+		Assert.Equal("speedy", floor.PlatformType());
+
+		PlayScene.Hold(KeyCode.W, 1f);
+
+		Assert.True(PlayScene.Movement.onSpeedy);
+		Assert.InRange(HorizontalSpeed(), PlayScene.Movement.maxSpeed + 6f, PlayScene.Movement.speedyMaxSpeed + 2f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData(KeyCode.Mouse1, "Bouncy", false, "bouncy")]
+	[InlineData(KeyCode.LeftShift, "Sticky", false, "sticky")]
+	[InlineData(KeyCode.Mouse1, "Bouncy", true, "none")]
+	public void Job19_AShotPowersThePlatformItHitsUnlessLocked(KeyCode key, string power, bool locked, string type) {
+		Assert.Equal(type, ShootTheFloorAhead(key, power, locked).PlatformType());
+	}
+
+	[Theory]
+	[InlineData(false, -0.6f, 0.8f)]
+	[InlineData(true, 0f, 1f)]
+	public void Job19_BounceOnContact_GoesAlongTheNormalOrStraightUpOffARamp(bool ramp, float x, float y) {
+		PlatformProperties bouncer = null;
+		PlayScene.Start(() => {
+			bouncer = PlayScene.Platform("Bouncer", new Vector3(30f, 0f, 0f), Vector3.one);
+			bouncer.bouncy = true;
+			bouncer.ramp = ramp;
+		});
+
+		Host.CollisionEnter(PlayScene.Player, bouncer.gameObject, new Vector3(-0.6f, 0.8f, 0f));
+		Host.Frames(1);
+
+		Assert.Equal(1f, Vector3.Dot(PlayScene.Body.velocity.normalized, new Vector3(x, y, 0f)), 2);
+		Assert.InRange(PlayScene.Body.velocity.magnitude, 15f, 20f);
+	}
+
+	[Theory]
+	[InlineData(false, 1.5f, true)]
+	[InlineData(true, 0.5f, false)]
+	public void Job19_BounceSpeedOffASuperchargedPlatformLastsTwoSecondsOrEndsOnLandingOnPlainGround(bool lands, float after, bool fast) {
+		PlatformProperties bouncer = null;
+		PlayScene.Start(() => {
+			bouncer = PlayScene.Platform("Bouncer", new Vector3(30f, 0f, 0f), Vector3.one);
+			bouncer.bouncy = bouncer.superCharged = true;
+		});
+
+		Host.CollisionEnter(PlayScene.Player, bouncer.gameObject, Vector3.up);
+		PlayScene.Run(0.2f);
+		if (lands) Host.CollisionEnter(PlayScene.Player, GameObject.Find("Floor"), Vector3.up);
+		PlayScene.Run(after - 0.2f);
+
+		Assert.Equal(fast, PlayScene.Movement.currentMaxSpeed == 2 * PlayScene.Movement.speedyMaxSpeed);
+	}
+
+	[Fact]
+	public void Job19_AnObstaclePushesThePlayerBack() {
+		GameObject obstacle = null;
+		PlayScene.Start(() => {
+			obstacle = new GameObject("Obstacle");
+			var part = new GameObject("Part");
+			part.transform.SetParent(obstacle.transform);
+			part.AddComponent<BoxCollider>();
+			part.AddComponent<ObstacleEffect>();
+		});
+		GameObject touched = obstacle.transform.GetChild(0).gameObject;
+
+		Host.CollisionEnter(PlayScene.Player, touched, Vector3.back);
+		Host.CollisionEnter(touched, PlayScene.Player, Vector3.forward);
+		Assert.Same(obstacle, FilterController.wallBoxCollider);
+		Host.Frames(1);
+
+		Assert.InRange(PlayScene.Body.velocity.z, -50f, -30f);
+	}
+}
