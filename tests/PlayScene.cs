@@ -2,7 +2,6 @@
 // reads them, and frames with the contacts the engine's physics would report for the player and the
 // shots (GameScenes.Contacts for the player; a shot touches what lies on its path this frame).
 using System;
-using InControl;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -113,13 +112,16 @@ public static class PlayScene {
 		return go;
 	}
 
-	/// <summary>Fills the level's pause menu: the level name and Reload / Menu buttons (MenuSettings), and the level's times.</summary>
+	/// <summary>Fills the level's pause menu: the level name, Reload and Menu buttons (MenuSettings; Menu
+	/// resumes time first, as ReturnToMenu's load waits on scaled time), and the level's times.</summary>
 	public static void PauseMenu() {
-		Transform main = Object.FindObjectOfType<Pause>().pauseMain.transform;
+		Pause pause = Object.FindObjectOfType<Pause>();
+		Transform main = pause.pauseMain.transform;
 		MenuSettings settings = main.gameObject.AddComponent<MenuSettings>();
 		settings.TopMenuGroup = main.gameObject;
 		settings.LevelName = UI<Text>("LevelName", main).gameObject;
-		settings.mainMenuButton = Button("Menu", main, settings, "ReturnToMenu");
+		settings.mainMenuButton = Button("Menu", main, pause, "UnpauseGame", false);
+		Host.Wire(settings.mainMenuButton.onClick, settings, "ReturnToMenu");
 		Button("Reload", main, settings, "ReloadLevel");
 
 		LevelTimesPauseMenuDisplay times = main.gameObject.AddComponent<LevelTimesPauseMenuDisplay>();
@@ -131,10 +133,10 @@ public static class PlayScene {
 		times.DevTimeText = UI<Text>("DevTime", main).gameObject;
 	}
 
-	static Button Button(string name, Transform parent, Object target, string method) {
+	static Button Button(string name, Transform parent, Object target, string method, params object[] arguments) {
 		Button button = UI<Button>(name, parent);
 		button.gameObject.AddComponent<Image>();
-		Host.Wire(button.onClick, target, method);
+		Host.Wire(button.onClick, target, method, arguments);
 		return button;
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using InControl;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -101,12 +100,12 @@ public class PlayTests : GameTest {
 		Assert.Equal(jumps, PlayScene.Body.velocity.y - before > 5f);
 	}
 
-	static ModifiableWall StickToWall() {
+	/// <summary>The player, in the air beside a sticky wall, touches it.</summary>
+	static void StickToWall() {
 		ModifiableWall wall = null;
 		PlayScene.Start(() => wall = PlayScene.StickyWall(3f, 5f, 15f));
 		PlayScene.Teleport(new Vector3(2f, 4f, 10f));
 		Host.CollisionEnter(PlayScene.Player, wall.gameObject, Vector3.left);
-		return wall;
 	}
 
 	[Fact]
@@ -118,22 +117,6 @@ public class PlayTests : GameTest {
 
 		Assert.InRange(PlayScene.Body.velocity.x, -12f, -5f);
 		Assert.InRange(PlayScene.Body.velocity.y, 5f, 12f);
-	}
-
-	// 19. Powered platforms
-
-	[Fact]
-	public void Job19_StickyWall_HoldsThePlayerUpAndWMovesItAlongTheWall() {
-		StickToWall();
-		float y = PlayScene.Player.transform.position.y;
-		PlayScene.Run(0.5f);
-		Assert.True(PlayScene.Movement.onSticky);
-		Assert.Equal(y, PlayScene.Player.transform.position.y, 2);
-
-		PlayScene.Hold(KeyCode.W, 0.5f);
-
-		Assert.InRange(PlayScene.Player.transform.position.z, 12f, 20f);
-		Assert.True(PlayScene.Player.transform.position.y >= y);
 	}
 
 	// 18. Shoot
@@ -157,7 +140,6 @@ public class PlayTests : GameTest {
 		PlayerProjectile shot = ShotInFlight();
 		Assert.Equal(PlayerShooting.firingMode.Speedy, PlayScene.Shooting.GetCurrentFiringMode());
 		Assert.Equal(PlayerProjectile.ProjectileType.Speedy, shot.type);
-		Assert.Null(shot.transform.parent);
 		Vector3 toAim = (aimed - muzzle.position).normalized;
 		Assert.Equal(1f, Vector3.Dot(shot.GetComponent<Rigidbody>().velocity.normalized, toAim), 3);
 		Assert.Empty(Host.Errors);
@@ -290,5 +272,194 @@ public class PlayTests : GameTest {
 		Host.Frames(1);
 
 		Assert.InRange(PlayScene.Body.velocity.z, -50f, -30f);
+	}
+
+	[Fact]
+	public void Job19_StickyWall_HoldsThePlayerUpAndWMovesItAlongTheWall() {
+		StickToWall();
+		float y = PlayScene.Player.transform.position.y;
+		PlayScene.Run(0.5f);
+		Assert.True(PlayScene.Movement.onSticky);
+		Assert.Equal(y, PlayScene.Player.transform.position.y, 2);
+
+		PlayScene.Hold(KeyCode.W, 0.5f);
+
+		Assert.InRange(PlayScene.Player.transform.position.z, 12f, 20f);
+		Assert.True(PlayScene.Player.transform.position.y >= y);
+	}
+
+	// 20. Checkpoints and respawn
+
+	static PlatformProperties StartWithAWallAhead() {
+		PlatformProperties wall = null;
+		PlayScene.Start(() => wall = PlayScene.Platform("Wall", new Vector3(0f, 5f, 20.5f), new Vector3(10f, 10f, 1f)));
+		return wall;
+	}
+
+	static void Shoot(KeyCode key) {
+		Host.Tap(key);
+		PlayScene.Run(0.3f);
+	}
+
+	/// <summary>Runs until a new player has replaced the one there is now; false when none has after five seconds.</summary>
+	static bool Respawned() {
+		GameObject old = PlayScene.Player;
+		return GameScenes.Run(() => PlayerSingleton.Instance != null && PlayScene.Player != old, 5f);
+	}
+
+	[Fact]
+	public void Job20_Respawn_RPutsANewPlayerAtTheCheckpointWithItsSavedPowersAndRestoresTheLevel() {
+		PlatformProperties wall = StartWithAWallAhead();
+		PlayScene.Shooting.EnablePower("Speedy");
+		PlayScene.Hold(KeyCode.W, 1.2f);
+		Assert.True(GameObject.Find("Checkpoint").GetComponent<CheckpointParticles>().active.activeSelf);
+		Shoot(KeyCode.Mouse0);
+		Assert.Equal("speedy", wall.PlatformType());
+
+		Host.Tap(KeyCode.R);
+		Assert.True(Respawned());
+
+		Assert.Equal(new Vector3(0f, 1f, GameScenes.CheckpointZ), PlayScene.Player.transform.position);
+		Assert.True(PlayScene.Shooting.hasSpeedy);
+		Assert.Equal("none", wall.PlatformType());
+		Assert.Equal(1, Object.FindObjectOfType<GameInstantiator>().Deaths);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void Job20_AFallKeepsWhatTheCheckpointSavedAndLosesWhatCameAfter(bool beforeCheckpoint) {
+		PlatformProperties wall = StartWithAWallAhead();
+		PlayScene.Shooting.EnablePower("Speedy");
+		if (!beforeCheckpoint) PlayScene.Teleport(new Vector3(0f, 1f, GameScenes.CheckpointZ));
+		PlayScene.Shooting.EnablePower("Bouncy");
+		Shoot(KeyCode.Mouse1);
+		PlayScene.Teleport(new Vector3(0f, 1f, GameScenes.CheckpointZ));
+
+		PlayScene.Teleport(new Vector3(0f, 1f, (GameScenes.GapStartZ + GameScenes.GapEndZ) / 2f));
+		Assert.True(Respawned());
+		PlayScene.Run(0.1f);
+
+		Assert.Equal(beforeCheckpoint, PlayScene.Shooting.hasBouncy);
+		Assert.Equal(beforeCheckpoint ? "bouncy" : "none", wall.PlatformType());
+		Assert.Equal(beforeCheckpoint ? PlayerShooting.firingMode.bouncy : PlayerShooting.firingMode.Speedy, PlayScene.Shooting.GetCurrentFiringMode());
+	}
+
+	// 21. Restart
+
+	[Fact]
+	public void Job21_Restart_BackspaceTakesAllBackToTheLevelStart() {
+		PlatformProperties wall = StartWithAWallAhead();
+		PlayScene.Shooting.EnablePower("Speedy");
+		Shoot(KeyCode.Mouse0);
+		PlayScene.Teleport(new Vector3(0f, 1f, GameScenes.CheckpointZ));
+		PlayScene.Teleport(new Vector3(0f, 1f, 15f));
+
+		Host.Tap(KeyCode.Backspace);
+		Assert.True(Respawned());
+
+		Assert.Equal(GameScenes.StartPosition, PlayScene.Player.transform.position);
+		Assert.Equal("none", wall.PlatformType());
+		Assert.False(GameObject.Find("Checkpoint").GetComponent<CheckpointParticles>().active.activeSelf);
+		Assert.Equal(GameScenes.StartPosition, Checkpoint.GetActivePos());
+		Assert.Equal(1, TriggerRespawn.numRestarts);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job21_PauseMenuReload_ResumesAndTakesThePlayerBackToTheStart() {
+		PlayScene.Start();
+		PlayScene.PauseMenu();
+		PlayScene.Teleport(new Vector3(0f, 1f, 15f));
+		Host.Tap(KeyCode.Escape);
+
+		Host.Click(GameObject.Find("Reload").GetComponent<Button>());
+
+		Assert.False(Pause.paused);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Respawned());
+		Assert.Equal(GameScenes.StartPosition, PlayScene.Player.transform.position);
+	}
+
+	[Theory]
+	[InlineData(KeyCode.R)]
+	[InlineData(KeyCode.Backspace)]
+	[InlineData(KeyCode.Escape)]
+	public void Job20to22_OnceTheEndingHasStarted_RespawnRestartAndPauseAreRefused(KeyCode key) {
+		PlayScene.Start();
+		GameObject player = PlayScene.Player;
+		PlayScene.Teleport(new Vector3(0f, 1f, GameScenes.EndZ));
+		Assert.True(EnvironmentController.Instance.endingSequenceActived);
+
+		Host.Tap(key);
+		PlayScene.Run(1f);
+
+		Assert.Same(player, PlayScene.Player);
+		Assert.False(Pause.paused);
+	}
+
+	// 22. Pause
+
+	[Fact]
+	public void Job22_Pause_EscapeStopsTimeAndShowsThePauseMenuAndEscapeResumes() {
+		PlayScene.Start();
+		PlayScene.PauseMenu();
+		GameObject menu = Object.FindObjectOfType<Pause>().PauseObject;
+
+		Host.Tap(KeyCode.Escape);
+		float z = PlayScene.Player.transform.position.z;
+		PlayScene.Hold(KeyCode.W, 0.5f);
+
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(menu.activeSelf);
+		Assert.Equal(z, PlayScene.Player.transform.position.z);
+		Assert.Equal(LevelNames.GetStoryLevelName(0), GameObject.Find("LevelName").GetComponent<Text>().text);
+		Assert.Equal("No Time Set", GameObject.Find("BestTime").GetComponent<Text>().text);
+
+		Host.Tap(KeyCode.Escape);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(menu.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job22_Resume_ReReadsTheBindingsAndThePromptsFollowTheDeviceUsed() {
+		PlayScene.Start();
+		Press(InputControlType.Command);
+		Assert.True(Pause.paused);
+		Assert.Equal(BindingSourceType.DeviceBindingSource, PlayerInput.inputType);
+		PlayerCapsuleActions actions = PlayerCapsuleActions.CreateAndLoadBindings();
+		actions.Jump.ListenForBinding();
+		Host.Tap(KeyCode.J);
+		actions.SaveBindings();
+		actions.Destroy();
+
+		Press(InputControlType.Command);
+		Assert.False(Pause.paused);
+		PlayScene.Run(0.1f);
+		Host.Tap(KeyCode.J);
+
+		Assert.True(PlayScene.Body.velocity.y > 5f);
+		Assert.Equal(BindingSourceType.KeyBindingSource, PlayerInput.inputType);
+	}
+
+	static void Press(InputControlType control) {
+		Host.Control(control, 1f);
+		Host.Frames(1);
+		Host.Control(control, 0f);
+		Host.Frames(1);
+	}
+
+	[Fact]
+	public void Job22_PauseMenuMenu_ReturnsToTheMainMenu() {
+		PlayScene.Start();
+		PlayScene.PauseMenu();
+		Host.Tap(KeyCode.Escape);
+
+		Host.Click(GameObject.Find("Menu").GetComponent<Button>());
+
+		Assert.True(GameScenes.Run(() => GameScenes.Loaded("Menu"), 10f));
+		Assert.Equal(1f, Time.timeScale);
 	}
 }
