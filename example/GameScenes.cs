@@ -4,7 +4,6 @@
 // stand-in solves no contacts, so Contacts() reports the player's floor and trigger contacts as positions say.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using InControl;
 using TMPro;
@@ -27,8 +26,8 @@ public static class GameScenes {
 
 	public static Dictionary<string, GameObject> ManagerPrefabs { get; private set; }
 	public static GameObject PlayerPrefab { get; private set; }
-	public static GameObject GameModeOverridePrefab { get; private set; }
 
+	static GameObject gameModeOverride;
 	static readonly HashSet<Collider> touching = new HashSet<Collider>();
 	static Collider player;
 
@@ -45,7 +44,7 @@ public static class GameScenes {
 		foreach (string name in new[] { "PowerupUI", "LoadingManager", "Crosshair", "PauseManager", "LevelManager", "Fader", "InControl", "GameManager", "ScoreSystem", "SplitTimeCanvas" })
 			ManagerPrefabs[name] = Prefab(name, BuildManager);
 		PlayerPrefab = Prefab("PlayerCapsule", BuildPlayer);
-		GameModeOverridePrefab = Prefab("GameModeOverride", go => go.AddComponent<GameModeOverride>());
+		gameModeOverride = Prefab("GameModeOverride", go => go.AddComponent<GameModeOverride>());
 		touching.Clear();
 		player = null;
 
@@ -250,7 +249,7 @@ public static class GameScenes {
 		start.continueButton = continueButton;
 		start.newGameButton = newGame;
 		MenuLevelSelector selector = menu.AddComponent<MenuLevelSelector>();
-		selector.gameModeOverride = GameModeOverridePrefab;
+		selector.gameModeOverride = gameModeOverride;
 
 		Host.Wire(newGame.onClick, changer, "GameOverwriteCheck");
 		Host.Wire(confirm.onClick, changer, "StartNewGame");
