@@ -471,4 +471,9 @@ public static class GameScenes {
 		go.transform.position = position ?? (parent != null ? parent.position : Vector3.zero);
 		return go;
 	}
+
+	/// <summary>The menu's objects, for a host that registers a menu holding more.</summary>
+	public static void BuildMenuScene() {
+		BuildMenu();
+	}
 }
