@@ -35,7 +35,7 @@ public static class GameScenes {
 	public static void Install() {
 		var scenes = new List<string> { "Menu" };
 		scenes.AddRange(LevelNames.GetStoryLevelNames());
-		scenes.AddRange(new[] { "IntroSequence", "LoadingScreen", "ScoreScreen", "ScoreScreenSpeedrun", "EndSequence", "Credits", "DemoComplete" });
+		scenes.AddRange(new[] { "EndSequence", "IntroSequence", "LoadingScreen", "ScoreScreen", "ScoreScreenSpeedrun", "Credits", "DemoComplete" });
 		scenes.AddRange(LevelNames.GetBonusLevelNames());
 		scenes.Add("Level TT - PowerSplit");
 		Host.SetScenes(scenes.ToArray());
