@@ -1,0 +1,56 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ScoresTests : GameTest {
+	// Story level 3 (build index 3): Dev 38.86, Gold 41.72, Silver 50.06, Bronze 65.08.
+	static readonly string level = LevelNames.GetStoryLevelName(2);
+
+	static string ActiveScene() {
+		return SceneManager.GetActiveScene().name;
+	}
+
+	/// <summary>A time-attack run of the level ended after the given seconds, the sector passed at
+	/// 20 s, up to the score screen.</summary>
+	static void PlayLevelToScoreScreen(float seconds) {
+		ScoresScene.SetScenes();
+		ScoresScene.Level(level, GameInstantiator.GameMode.TimeAttack);
+		ScoresScene.ScoreScreenScene();
+		Host.Start(3);
+		Host.Frames(1);
+		Object.FindObjectOfType<EndLevelScoring>().StartTimer();
+		Host.Seconds(20);
+		ScoresScene.PassSector();
+		Host.Seconds(seconds - 20);
+		ScoresScene.EndLevel();
+		Assert.True(Host.Until(() => ActiveScene() == "ScoreScreen"));
+		Host.Frames(1);
+	}
+
+	[Fact]
+	public void Job31_ScoreScreenSavesTheTimeShowsBestMedalAndRankThenContinues() {
+		PlayerPrefs.SetString("PlayerName", "Ana");
+		SQLInterface.AddHighScoreTime("Bo", level, 50f);
+		SQLInterface.AddHighScoreTime("Cy", level, 70f);
+		SQLInterface.SaveSingleSector(1, level, 30f);
+
+		PlayLevelToScoreScreen(40f);
+
+		Assert.Equal(new[] { "Ana", "Bo", "Cy" }, SQLInterface.GetTopTimes(level).Select(s => s.PlayerName));
+		Assert.Equal(40f, SQLInterface.GetTopTimes(level).First().ScoreTime, 2);
+		Assert.Equal("0:40.00", ScoresScene.Text("NewTime"));
+		Assert.Equal("0:40.00", ScoresScene.Text("PlayerBestTime"));
+		Assert.True(ScoresScene.Active("NewFastestTime"));
+		Assert.Equal("0:41.72", ScoresScene.Text("GoldTime"));
+		Assert.Equal("Gold", GameObject.Find("PlayerBestTimeMedal").GetComponent<UnityEngine.UI.Image>().sprite.name);
+		Assert.Equal(new[] { "1 Ana 0:40.00 *", "2 Bo 0:50.00", "3 Cy 1:10.00", "-" }, ScoresScene.Rows("Scores"));
+		Assert.False(ScoresScene.Active("RetrievingScores"));
+		Assert.Equal(20f, SQLInterface.LoadSectorTimes(level).Single().splitTime, 2);
+
+		ScoresScene.Click("Continue");
+		Assert.True(Host.Until(() => ActiveScene() == LevelNames.GetStoryLevelName(3)));
+		Assert.Null(GameObject.Find("ScoreSystem"));
+		Assert.Empty(Host.Errors);
+	}
+}
