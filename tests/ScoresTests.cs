@@ -53,4 +53,64 @@ public class ScoresTests : GameTest {
 		Assert.Null(GameObject.Find("ScoreSystem"));
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void Job32_BestTimeDisplaysShowTheBestTimeMedalAndMedalTimes() {
+		SQLInterface.AddHighScoreTime("Bo", level, 55f);
+		SQLInterface.AddHighScoreTime("Ana", level, 40.5f);
+		ScoresScene.SetScenes();
+		ScoresScene.BestTimesMenu(level);
+		ScoresScene.Level(level, GameInstantiator.GameMode.TimeAttack, ScoresScene.PauseTimes);
+		Host.Start();
+		Host.Frames(1);
+		// The level select popup opens for the level.
+		Object.FindObjectOfType<BestTimeManager>().UpdateTimesDisplay(level);
+
+		Assert.Equal("0:40.50", ScoresScene.Text("MenuBest"));
+		Assert.Equal("Gold", ScoresScene.Texture("MenuMedal"));
+		Assert.Equal("Top Times:\n1 - Ana -\t\t40.50\n2 - Bo -\t\t55.00\n", ScoresScene.Text("TopTimes"));
+		Assert.Equal(new[] { "0:40.50", "1:05.08", "0:50.06", "0:41.72", "0:38.86" },
+			new[] { "PopupPlayer", "PopupBronze", "PopupSilver", "PopupGold", "PopupDev" }.Select(ScoresScene.Text));
+
+		SceneManager.LoadScene(3);
+		Host.Frames(2);
+		Assert.Equal("0:40.50", ScoresScene.Text("PauseBest"));
+		Assert.Equal("Gold", ScoresScene.Texture("PauseMedal"));
+		Assert.Equal(new[] { "1:05.08", "0:50.06", "0:41.72", "0:38.86" },
+			new[] { "PauseBronze", "PauseSilver", "PauseGold", "PauseDev" }.Select(ScoresScene.Text));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job33_ProgressRecordsTheStoryAndUnlocksBonusLevelsLevelSelectAndSpeedrun() {
+		ScoresScene.SetScenes();
+		ScoresScene.ProgressMenu();
+		foreach (string story in LevelNames.GetStoryLevelNames()) ScoresScene.Level(story, GameInstantiator.GameMode.Story);
+		PlayerPrefs.SetInt("SavedGameLevelId", 1);
+		Host.Start();
+		Host.Frames(1);
+		Assert.False(ScoresScene.Interactable("LevelSelect"));
+		Assert.False(ScoresScene.Interactable("Speedrun"));
+
+		ScoresScene.Click("ContinueStory");
+		// The popups shown on the loading screens, each message once.
+		var shown = new System.Collections.Generic.List<string>();
+		bool Until(System.Func<bool> done) => Host.Until(() => { shown.AddRange(ScoresScene.Popups().Except(shown)); return done(); });
+		for (int i = 1; i <= 20; i++) {
+			Assert.True(Until(() => SceneManager.GetActiveScene().buildIndex == i));
+			Host.Seconds(1);
+			ScoresScene.EndLevel();
+		}
+		Assert.True(Until(() => ActiveScene() == "EndSequence"));
+		LoadingManager.instance.LoadMenu();
+		Assert.True(Until(() => ActiveScene() == "Menu"));
+		Host.Frames(1);
+
+		Assert.Equal(new[] { "Level select unlocked", "Bonus Levels Unlocked", "Speedrun Unlocked" }, shown);
+		Assert.True(ScoresScene.Interactable("LevelSelect"));
+		Assert.True(ScoresScene.Interactable("Speedrun"));
+		Assert.Equal(20, PlayerPrefs.GetInt("bonusLevelsUnlocked"));
+		Assert.All(PlayerProgressManager.Instance.GetUnlockedLevels(), Assert.True);
+		Assert.Empty(Host.Errors);
+	}
 }
