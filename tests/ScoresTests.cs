@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -110,7 +111,69 @@ public class ScoresTests : GameTest {
 		Assert.True(ScoresScene.Interactable("LevelSelect"));
 		Assert.True(ScoresScene.Interactable("Speedrun"));
 		Assert.Equal(20, PlayerPrefs.GetInt("bonusLevelsUnlocked"));
-		Assert.All(PlayerProgressManager.Instance.GetUnlockedLevels(), Assert.True);
+		var saved = ExtensionMethods.DeserializeFromString<bool[]>(new BinaryFormatter(), PlayerPrefs.GetString("Player Data"));
+		Assert.Equal(40, saved.Count(unlocked => unlocked));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job34_DeleteSavesDropsTimesAndSplitsAndResetsTheStorySave() {
+		SQLInterface.AddHighScoreTime("Ana", level, 40.5f);
+		SQLInterface.SaveSingleSector(1, level, 20f);
+		PlayerPrefs.SetInt("SavedGameLevelId", 7);
+		ScoresScene.SetScenes();
+		ScoresScene.SaveDataMenu(level);
+		Host.Start();
+		Host.Frames(1);
+		Assert.NotEqual("", ScoresScene.Text("TopTimes"));
+
+		ScoresScene.Click("DeleteSaves");
+		Assert.Empty(SQLInterface.GetTopTimes(level));
+		Assert.Empty(SQLInterface.LoadSectorTimes(level));
+		Assert.Equal("", ScoresScene.Text("TopTimes"));
+		Assert.False(PlayerPrefs.HasKey("SavedGameLevelId"));
+
+		ScoresScene.Click("DeleteStory");
+		Assert.Equal(1, SaveDataManager.GetSavedGameLevelId());
+		Object.FindObjectOfType<SaveDataManager>().DeleteSaveGameKey();
+		Assert.Equal(-1, SaveDataManager.GetSavedGameLevelId());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job35_StandardSpeedrunPlaysTheFortyLevelsThenSavesAndShowsTheRun() {
+		PlayerPrefs.SetString("PlayerName", "Ana");
+		ScoresScene.SetScenes();
+		ScoresScene.SpeedrunMenu();
+		ScoresScene.SpeedrunScoreScreenScene();
+		foreach (string name in LevelNames.GetStoryLevelNames().Concat(LevelNames.GetBonusLevelNames())) {
+			ScoresScene.Level(name, GameInstantiator.GameMode.TimeAttack);
+		}
+		Host.Start();
+		Host.Frames(1);
+
+		ScoresScene.Click("StandardSpeedrun");
+		var played = ScoresScene.PlaySpeedrun(100);
+
+		Assert.Equal(LevelNames.GetStoryLevelNames().Concat(LevelNames.GetBonusLevelNames()), played);
+		Assert.Equal("ScoreScreenSpeedrun", ActiveScene());
+		Assert.Equal(4000f, SQLInterface.GetTopTimes(LevelNames.standardSpeedrunName).Single().ScoreTime, 1);
+		Assert.Equal("66:40.00", ScoresScene.Text("SpeedrunTime"));
+		Assert.True(ScoresScene.Active("NewBestTime"));
+		Assert.Equal("Silver", ScoresScene.Sprite("SpeedrunMedal"));
+		Assert.Equal("68:35.68", ScoresScene.Text("SpeedrunSilver"));
+		Assert.Equal(new[] { "1 Ana 66:40.00 *", "-" }, ScoresScene.Rows("SpeedrunScores"));
+		Assert.Equal(new[] { "Speedrun Complete Standard" }, Host.AnalyticsEvents.Select(e => e.Key).Where(e => e.StartsWith("Speedrun")));
+
+		ScoresScene.Click("MainMenu");
+		Assert.True(Host.Until(() => ActiveScene() == "Menu"));
+		Host.Frames(1);
+		Assert.Equal("66:40.00", ScoresScene.Text("StandardBest"));
+		Assert.Equal("Silver", ScoresScene.Sprite("StandardMedal"));
+		Assert.Equal("66:40.00", ScoresScene.Tmp("StandardRecent"));
+		Assert.Equal("66:40.00", ScoresScene.Tmp("StandardBest1"));
+		Assert.Null(Object.FindObjectOfType<SpeedrunLevelOrderGenerator>());
+		Assert.Null(Object.FindObjectOfType<GameModeOverride>());
 		Assert.Empty(Host.Errors);
 	}
 }
