@@ -41,8 +41,6 @@ public class SpeedrunCreatorUI : MonoBehaviour {
 
 	public void CreateSeededSpeedrun()
     {
-        SpeedrunLevelOrderGenerator slog = CreateSpeedrunObject();
-
         string seed = string.Empty;
         if(seedTextMeshProText != null)
         {
@@ -59,7 +57,7 @@ public class SpeedrunCreatorUI : MonoBehaviour {
         }
 
         if (!seed.Equals(string.Empty))
-		    slog.BeginSeededRandomSpeedrun(seed);
+		    CreateSpeedrunObject().BeginSeededRandomSpeedrun(seed);
     }
 
     public void AutoFinishStandardSpeedrun()

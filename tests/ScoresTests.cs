@@ -176,4 +176,197 @@ public class ScoresTests : GameTest {
 		Assert.Null(Object.FindObjectOfType<GameModeOverride>());
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void Job36_WithNoSteamClientTheScoreScreenListsTheLocalTopTenAndTheRunsRank() {
+		PlayerPrefs.SetString("PlayerName", "Ana");
+		for (int i = 0; i < 11; i++) SQLInterface.AddHighScoreTime("P" + i, level, 41f + i);
+
+		PlayLevelToScoreScreen(60f);
+
+		var rows = ScoresScene.Rows("Scores");
+		Assert.Equal(12, rows.Count);
+		Assert.Equal("1 P0 0:41.00", rows[0]);
+		Assert.Equal("10 P9 0:50.00", rows[9]);
+		Assert.Equal(new[] { "-", "12 Ana 1:00.00 *" }, rows.Skip(10));
+		Assert.Contains("ScoreScreen - Using local leaderboards", Host.Log);
+		Assert.False(ScoresScene.Active("RetrievingScores"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData(true, "Completed ")]
+	[InlineData(false, "Failed ")]
+	public void Job37_LeavingALevelSendsCompletedOrFailedOnce(bool reachTheEnd, string eventName) {
+		ScoresScene.SetScenes();
+		ScoresScene.Level(level, GameInstantiator.GameMode.TimeAttack);
+		ScoresScene.ScoreScreenScene();
+		Host.Start(3);
+		Host.Frames(1);
+		Object.FindObjectOfType<EndLevelScoring>().StartTimer();
+		Host.Seconds(30);
+		if (reachTheEnd) {
+			ScoresScene.EndLevel();
+			Assert.True(Host.Until(() => ActiveScene() == "ScoreScreen"));
+			Host.Frames(1);
+			ScoresScene.Click("Continue");
+			Assert.True(Host.Until(() => ActiveScene() == LevelNames.GetStoryLevelName(3)));
+		} else {
+			// The pause menu's return to the menu.
+			LoadingManager.instance.LoadMenu();
+			Assert.True(Host.Until(() => ActiveScene() == "Menu"));
+		}
+
+		var sent = Host.AnalyticsEvents.Single();
+		Assert.Equal(eventName + level, sent.Key);
+		Assert.Equal(30f, (float)sent.Value["LevelTime"], 1);
+		Assert.Equal(true, sent.Value["TimerExists"]);
+		Assert.Empty(Host.Errors);
+	}
+
+	// ----- The rules the jobs rest on -----
+
+	[Theory]
+	[InlineData(38.86f, MedalAwarder.Medal.Dev)]
+	[InlineData(38.87f, MedalAwarder.Medal.Gold)]
+	[InlineData(41.72f, MedalAwarder.Medal.Gold)]
+	[InlineData(50.06f, MedalAwarder.Medal.Silver)]
+	[InlineData(65.08f, MedalAwarder.Medal.Bronze)]
+	[InlineData(65.09f, MedalAwarder.Medal.Complete)]
+	public void MedalThresholdsAwardTheBestMedalATimeReaches(float time, MedalAwarder.Medal medal) {
+		Assert.Equal(medal, MedalAwarder.GetMedalOf(level, time));
+	}
+
+	[Fact]
+	public void MedalOfALevelWithNoThresholdsOrNoTimeIsNone() {
+		Assert.Equal(MedalAwarder.Medal.None, MedalAwarder.GetMedalOf("Level TT - PowerSplit", 10f));
+		Assert.Equal(MedalAwarder.Medal.None, MedalAwarder.GetMedalOf(level));
+	}
+
+	[Fact]
+	public void RankCountsOnlyTheLevelsTimesFastestFirst() {
+		SQLInterface.AddHighScoreTime("Bo", LevelNames.GetStoryLevelName(0), 10f);
+		SQLInterface.AddHighScorePoints("Cy", level, 500f);
+		SQLInterface.AddHighScoreTime("Di", level, 70f);
+		SQLInterface.AddHighScoreTime("Ed", level, 50f);
+		SQLInterface.AddHighScoreTime("Ana", level, 60f);
+		int id = SQLInterface.GetLastAddedHighScoreId();
+
+		Assert.Equal(2, SQLInterface.GetScoreRankById(id, level));
+		Assert.Equal(-1, SQLInterface.GetScoreRankById(id, LevelNames.GetStoryLevelName(0)));
+		Assert.Equal(new[] { "Ed", "Ana", "Di" }, SQLInterface.GetTopTimes(level).Select(s => s.PlayerName));
+	}
+
+	[Theory]
+	[InlineData(0, 0, false, false)]
+	[InlineData(1, 0, true, false)]
+	[InlineData(7, 4, true, false)]
+	[InlineData(19, 16, true, false)]
+	public void StoryProgressUnlocksBonusLevelsByFoursLevelSelectAfterOneAndSpeedrunAfterAll(int storyLevelsDone, int bonusUnlocked, bool levelSelect, bool speedrun) {
+		ScoresScene.SetScenes();
+		ScoresScene.ProgressMenu();
+		Host.Start();
+		Host.Frames(1);
+		PlayerProgressManager progress = PlayerProgressManager.Instance;
+		for (int i = 0; i < storyLevelsDone; i++) progress.UpdateLevelProgress(LevelNames.GetStoryLevelName(i));
+		// The next loading screen.
+		progress.UpdatePlayerProgress();
+
+		Assert.Equal(bonusUnlocked, PlayerPrefs.GetInt("bonusLevelsUnlocked"));
+		Assert.Equal(Enumerable.Range(0, 40).Select(i => i < storyLevelsDone || i >= 20 && i < 20 + bonusUnlocked), progress.GetUnlockedLevels());
+		Assert.Equal(levelSelect, Preferences.GetBool(Preferences.Preference.levelSelectUnlocked));
+		Assert.Equal(speedrun, Preferences.GetBool(Preferences.Preference.speedRunUnlocked));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BonusLevelPlayedTwiceIsRecordedAndEachReturnToTheMenuEndsBonusMode() {
+		string bonus = LevelNames.GetBonusLevelName(0);
+		ScoresScene.SetScenes();
+		ScoresScene.ProgressMenu();
+		ScoresScene.Level(bonus, GameInstantiator.GameMode.TimeAttack);
+		ScoresScene.ScoreScreenScene();
+		Host.Start();
+		Host.Frames(1);
+		for (int run = 0; run < 2; run++) {
+			ScoresScene.Click("Bonus1");
+			Assert.True(Host.Until(() => ActiveScene() == bonus));
+			Assert.Equal(GameInstantiator.GameMode.BonusLevel, Object.FindObjectOfType<GameInstantiator>().TrueGameMode);
+			Host.Frames(1);
+			Object.FindObjectOfType<EndLevelScoring>().StartTimer();
+			Host.Seconds(60);
+			ScoresScene.EndLevel();
+			Assert.True(Host.Until(() => ActiveScene() == "ScoreScreen"));
+			Host.Frames(1);
+			ScoresScene.Click("Continue");
+			Assert.True(Host.Until(() => ActiveScene() == "Menu"));
+			Host.Seconds(1);
+			Assert.Null(Object.FindObjectOfType<GameModeOverride>());
+		}
+		var saved = ExtensionMethods.DeserializeFromString<bool[]>(new BinaryFormatter(), PlayerPrefs.GetString("Player Data"));
+		Assert.True(saved[20]);
+		Assert.Equal(2, SQLInterface.GetTopTimes(bonus).Count());
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>The order a run logs when the menu's button begins it (after the seed is typed), then
+	/// back to the menu from the run's first level.</summary>
+	static string[] BeginRun(string button, string seed = null) {
+		return BeginRun(button, seed, out string _);
+	}
+
+	static string[] BeginRun(string button, string seed, out string runSeed) {
+		int logged = Host.Log.Count;
+		if (seed != null) Object.FindObjectOfType<TMPro.TMP_InputField>().text = seed;
+		ScoresScene.Click(button);
+		string[] order = Host.Log.Skip(logged).Single(l => l.StartsWith("Randomized order:")).Split('\n').Skip(1).ToArray();
+		runSeed = Object.FindObjectOfType<SpeedrunLevelOrderGenerator>().givenSeed;
+		Assert.True(Host.Until(() => ActiveScene() == order[0]));
+		LoadingManager.instance.LoadMenu();
+		Assert.True(Host.Until(() => ActiveScene() == "Menu"));
+		Host.Seconds(1);
+		return order;
+	}
+
+	[Fact]
+	public void SpeedrunSeedGivesTheSameOrderInEveryRunAndAnUnseededRunsSeedReplaysIt() {
+		ScoresScene.SetScenes();
+		ScoresScene.SpeedrunMenu();
+		Host.Start();
+		Host.Frames(1);
+		string[] first = BeginRun("SeededSpeedrun", "abc");
+		string[] again = BeginRun("SeededSpeedrun", "abc");
+		string[] other = BeginRun("SeededSpeedrun", "abd");
+		string[] random = BeginRun("RandomSpeedrun", null, out string randomSeed);
+		string[] replay = BeginRun("SeededSpeedrun", randomSeed);
+
+		Assert.Equal(new[] { "Level 5c - Fast Approach", "Level B2 - All Powers", "Level 5d - Tower Traversal",
+			"Level B20 - Rollercoaster", "Level 1c - Wall Running", "Level 4c - Super Powers" }, first.Take(6));
+		Assert.Equal(first, again);
+		Assert.NotEqual(first, other);
+		Assert.Equal(LevelNames.GetStoryLevelNames().Concat(LevelNames.GetBonusLevelNames()).OrderBy(n => n), other.OrderBy(n => n));
+		Assert.Equal(random, replay);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void EmptySeedFieldStartsNoRunAndTheNextRunGoesOn() {
+		ScoresScene.SetScenes();
+		ScoresScene.SpeedrunMenu();
+		ScoresScene.Level(LevelNames.GetStoryLevelName(0), GameInstantiator.GameMode.TimeAttack);
+		Host.Start();
+		Host.Frames(1);
+
+		ScoresScene.Click("SeededSpeedrun");
+		Host.Seconds(1);
+		Assert.Equal("Menu", ActiveScene());
+		Assert.Null(Object.FindObjectOfType<GameModeOverride>());
+
+		ScoresScene.Click("StandardSpeedrun");
+		Assert.True(Host.Until(() => ActiveScene() == LevelNames.GetStoryLevelName(0)));
+		Host.Seconds(1);
+		ScoresScene.EndLevel();
+		Assert.True(Host.Until(() => ActiveScene() == LevelNames.GetStoryLevelName(1)));
+		Assert.Empty(Host.Errors);
+	}
 }

@@ -93,7 +93,11 @@ namespace UnityEngine.SceneManagement {
 				World.Building = false;
 			}
 			World.WakeAll();
-			sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+			try {
+				sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+			} catch (System.Exception e) {
+				Host.ReportException(e);
+			}
 		}
 
 		internal static void Reset() {
