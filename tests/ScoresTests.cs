@@ -44,7 +44,7 @@ public class ScoresTests : GameTest {
 		Assert.Equal("0:40.00", ScoresScene.Text("PlayerBestTime"));
 		Assert.True(ScoresScene.Active("NewFastestTime"));
 		Assert.Equal("0:41.72", ScoresScene.Text("GoldTime"));
-		Assert.Equal("Gold", GameObject.Find("PlayerBestTimeMedal").GetComponent<UnityEngine.UI.Image>().sprite.name);
+		Assert.Equal("Gold", ScoresScene.Sprite("PlayerBestTimeMedal"));
 		Assert.Equal(new[] { "1 Ana 0:40.00 *", "2 Bo 0:50.00", "3 Cy 1:10.00", "-" }, ScoresScene.Rows("Scores"));
 		Assert.False(ScoresScene.Active("RetrievingScores"));
 		Assert.Equal(20f, SQLInterface.LoadSectorTimes(level).Single().splitTime, 2);
@@ -367,6 +367,101 @@ public class ScoresTests : GameTest {
 		Host.Seconds(1);
 		ScoresScene.EndLevel();
 		Assert.True(Host.Until(() => ActiveScene() == LevelNames.GetStoryLevelName(1)));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData(0f, "0:40.00", false, true)]
+	[InlineData(30f, "0:30.00", false, false)]
+	public void ScoreScreenWithNoPreviousOrAFasterTimeSavesSplitsOnlyForAFirstRun(float previousBest, string bestShown, bool newFastest, bool splitsSaved) {
+		if (previousBest > 0f) {
+			SQLInterface.AddHighScoreTime("Bo", level, previousBest);
+			SQLInterface.SaveSingleSector(1, level, 10f);
+		}
+
+		PlayLevelToScoreScreen(40f);
+
+		Assert.Equal("0:40.00", ScoresScene.Text("NewTime"));
+		Assert.Equal(bestShown, ScoresScene.Text("PlayerBestTime"));
+		Assert.Equal(newFastest, ScoresScene.Active("NewFastestTime"));
+		Assert.Equal(splitsSaved ? 20f : 10f, SQLInterface.LoadSectorTimes(level).Single().splitTime, 2);
+		Assert.Equal(previousBest > 0f ? 2 : 1, SQLInterface.GetTopTimes(level).Count());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData("Reload", 3, 1)]
+	[InlineData("Menu", 0, 0)]
+	public void ScoreScreenReloadOrMenuLoadsTheLevelAfreshOrTheMenu(string button, int buildIndex, int timers) {
+		PlayLevelToScoreScreen(40f);
+
+		ScoresScene.Click(button);
+		Assert.True(Host.Until(() => SceneManager.GetActiveScene().buildIndex == buildIndex));
+		Host.Seconds(1);
+		Assert.Equal(Enumerable.Repeat(0f, timers), Object.FindObjectsOfType<EndLevelScoring>().Select(t => t.currentTime));
+		Assert.Equal(timers, Object.FindObjectsOfType<GameInstantiator>().Length);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData("SeededSpeedrun", "abc")]
+	[InlineData("RandomSpeedrun", null)]
+	public void RandomOrderedSpeedrunIsSavedWithItsSeedAndListedBySeed(string button, string seed) {
+		ScoresScene.SetScenes();
+		ScoresScene.SpeedrunMenu();
+		ScoresScene.SpeedrunScoreScreenScene();
+		foreach (string name in LevelNames.GetStoryLevelNames().Concat(LevelNames.GetBonusLevelNames())) {
+			ScoresScene.Level(name, GameInstantiator.GameMode.TimeAttack);
+		}
+		Host.Start();
+		Host.Frames(1);
+		if (seed != null) Object.FindObjectOfType<TMPro.TMP_InputField>().text = seed;
+
+		ScoresScene.Click(button);
+		string runSeed = Object.FindObjectOfType<SpeedrunLevelOrderGenerator>().givenSeed;
+		var played = ScoresScene.PlaySpeedrun(10);
+
+		string table = seed != null ? LevelNames.seededSpeedrunName : LevelNames.randomSpeedrunName;
+		Assert.Equal(40, played.Distinct().Count());
+		Assert.Equal(runSeed, SQLInterface.GetTopTimes(table).Single().RandomSeed);
+		Assert.Equal("6:40.00", ScoresScene.Text("RandomSpeedrunTime"));
+		Assert.Equal(runSeed, ScoresScene.Text("YourSeed"));
+		Assert.Equal("Seed", ScoresScene.Text("SpeedrunScoresHeader"));
+		Assert.Equal(new[] { "1 " + runSeed + " 6:40.00 *", "-" }, ScoresScene.Rows("SpeedrunScores"));
+		Assert.Equal(runSeed, Preferences.GetString(Preferences.Preference.LastCompletedSpeedrun));
+
+		ScoresScene.Click("MainMenu");
+		Assert.True(Host.Until(() => ActiveScene() == "Menu"));
+		Host.Frames(1);
+		string kind = seed != null ? "Seeded" : "Random";
+		Assert.Equal("6:40.00", ScoresScene.Tmp(kind + "Recent"));
+		Assert.Equal(runSeed, ScoresScene.Tmp(kind + "RecentSeed"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void SpeedrunLeftBeforeItsEndSendsOneFailureEvent() {
+		ScoresScene.SetScenes();
+		ScoresScene.SpeedrunMenu();
+		ScoresScene.Level(LevelNames.GetStoryLevelName(0), GameInstantiator.GameMode.TimeAttack);
+		Host.Start();
+		Host.Frames(1);
+		ScoresScene.Click("StandardSpeedrun");
+		Assert.True(Host.Until(() => ActiveScene() == LevelNames.GetStoryLevelName(0)));
+		Object.FindObjectOfType<SpeedrunLevelOrderGenerator>().ActivateFirstTimer();
+		Host.Seconds(10);
+
+		// The pause menu's return to the menu.
+		LoadingManager.instance.LoadMenu();
+		Assert.True(Host.Until(() => ActiveScene() == "Menu"));
+		Host.Seconds(1);
+
+		var sent = Host.AnalyticsEvents.Where(e => e.Key.StartsWith("Speedrun")).Single();
+		Assert.Equal("Speedrun Failure Standard", sent.Key);
+		Assert.Equal(LevelNames.GetStoryLevelName(0), sent.Value["LevelOfQuit"]);
+		// Timed until the menu's load ends the run.
+		Assert.InRange((float)sent.Value["SpeedrunTime"], 10f, 10.5f);
+		Assert.Null(Object.FindObjectOfType<SpeedrunLevelOrderGenerator>());
 		Assert.Empty(Host.Errors);
 	}
 }
