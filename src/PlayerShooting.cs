@@ -313,6 +313,7 @@ public class PlayerShooting : MonoBehaviour
         DeactivateGunParticles();
 
         anim.Play("No Power");
+        gun.SetActive(false);
     }
     
     /// <summary>
