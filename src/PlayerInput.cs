@@ -43,7 +43,6 @@ public class PlayerInput : MonoBehaviour
 		}
 
 		CreateCharacterActions();
-		characterActions.OnLastInputTypeChanged += obj => ActiveDeviceChanged(obj);
 	}
 
 	private void ActiveDeviceChanged(BindingSourceType newDevice)
@@ -70,6 +69,7 @@ public class PlayerInput : MonoBehaviour
 	private void CreateCharacterActions()
 	{
 		characterActions = PlayerCapsuleActions.CreateAndLoadBindings();
+		characterActions.OnLastInputTypeChanged += obj => ActiveDeviceChanged(obj);
 		mouseSensitivity = Preferences.GetFloat(Preferences.Preference.MouseSensitivity, Preferences.defaultMouseSensitivity);
 		controllerSensitivity = Preferences.GetFloat(Preferences.Preference.ControllerSensitivity, Preferences.defaultControllerSensitivity);
 		if (mouseLook != null)
@@ -82,7 +82,6 @@ public class PlayerInput : MonoBehaviour
 	{
 		characterActions.Destroy();
 		CreateCharacterActions();
-		characterActions.OnLastInputTypeChanged += obj => ActiveDeviceChanged(obj);
 	}
 
 	void Update () 

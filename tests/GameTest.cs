@@ -19,5 +19,6 @@ public abstract class GameTest : IDisposable {
 	public virtual void Dispose() {
 		Host.Reset();
 		SQLInterface.Close();
+		Directory.Delete(dataPath, true);
 	}
 }
