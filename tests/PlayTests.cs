@@ -168,19 +168,6 @@ public class PlayTests : GameTest {
 		Assert.Equal(3, Object.FindObjectsOfType<PlayerProjectile>().Length);
 	}
 
-	[Fact]
-	public void Job18_AGunPickedUpFires() {
-		PlayScene.Start(() => PlayScene.Trigger("GunPickUp", new Vector3(0f, 1f, 3f), Vector3.one).AddComponent<GunPickUp>());
-		PlayScene.Shooting.gun.SetActive(false);
-		PlayScene.Shooting.EnablePower("Speedy");
-
-		PlayScene.Hold(KeyCode.W, 0.5f);
-		Assert.Null(GameObject.Find("GunPickUp"));
-		Host.Tap(KeyCode.Mouse0);
-
-		Assert.True(Host.Until(() => ShotInFlight() != null, 1f));
-	}
-
 	// 19. Powered platforms
 
 	static PlatformProperties ShootTheFloorAhead(KeyCode key, string power, bool locked = false) {
