@@ -343,6 +343,7 @@ public static class GameScenes {
 
 	static void BuildPlayer(GameObject go) {
 		go.tag = "Player";
+		go.layer = LayerMask.NameToLayer("Player");
 		go.AddComponent<PlayerSingleton>();
 		go.AddComponent<Rigidbody>();
 		go.AddComponent<CapsuleCollider>();
@@ -416,6 +417,9 @@ public static class GameScenes {
 		shooting.muzzle = Make("Muzzle", gun.transform);
 		shooting.muzzle.AddComponent<ParticleSystem>();
 		shooting.muzzle.AddComponent<ParticleSystemRenderer>().sharedMaterial = Host.Material("Muzzle");
+		shooting.blueMuzzleParticle = Host.Prefab(Make("BlueMuzzleParticle"));
+		shooting.redMuzzleParticle = Host.Prefab(Make("RedMuzzleParticle"));
+		shooting.yellowMuzzleParticle = Host.Prefab(Make("YellowMuzzleParticle"));
 		ProjectileManager projectiles = Make("ProjectileManager", gun.transform).AddComponent<ProjectileManager>();
 		projectiles.projectile = Prefab("Projectile", BuildProjectile);
 		projectiles.projectileAmount = 3;

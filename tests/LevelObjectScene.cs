@@ -12,11 +12,10 @@ public static class LevelObjectScene {
 
 	public static string Level { get { return LevelNames.GetStoryLevelName(0); } }
 
-	/// <summary>Loads the first story level (the kit's, its player on the "Player" layer, with the environment's
+	/// <summary>Loads the first story level (the kit's, with the environment's
 	/// colours set) plus what build adds, and lets it run half a second.</summary>
 	public static void Load(Action build = null) {
 		GameScenes.Install();
-		GameScenes.PlayerPrefab.layer = LayerMask.NameToLayer("Player");
 		Host.Scene(Level, () => {
 			GameScenes.BuildLevel();
 			EnvironmentController env = Object.FindObjectOfType<EnvironmentController>();

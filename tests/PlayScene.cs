@@ -15,20 +15,12 @@ public static class PlayScene {
 	/// <summary>Loads the kit's first story level with what build adds to it, and runs until the player stands on the floor.</summary>
 	public static void Start(Action build = null) {
 		GameScenes.Install();
-		MuzzleParticles(GameScenes.PlayerPrefab.GetComponent<PlayerShooting>());
 		Host.Scene(LevelNames.GetStoryLevelName(0), () => {
 			GameScenes.BuildLevel();
 			build?.Invoke();
 		});
 		Host.Start(1);
 		Run(0.1f);
-	}
-
-	// The kit's player prefab lacks the muzzle's particle per power, which each shot turns on.
-	static void MuzzleParticles(PlayerShooting shooting) {
-		shooting.blueMuzzleParticle = Host.Prefab(Point("BlueMuzzleParticle", shooting.muzzle.transform, Vector3.zero));
-		shooting.redMuzzleParticle = Host.Prefab(Point("RedMuzzleParticle", shooting.muzzle.transform, Vector3.zero));
-		shooting.yellowMuzzleParticle = Host.Prefab(Point("YellowMuzzleParticle", shooting.muzzle.transform, Vector3.zero));
 	}
 
 	/// <summary>Runs frames for the seconds given, each followed by the player's and the shots' contacts.</summary>
