@@ -123,7 +123,7 @@ namespace UnityEngine {
 
 		internal static void Send(GameObject target, string message, object arg) {
 			foreach (var m in target.components.OfType<MonoBehaviour>().ToList()) {
-				if (!m.destroyed && m.enabled && target.activeInHierarchy) Messages.Send(m, message, arg);
+				if (!m.destroyed && target.activeInHierarchy) Messages.Send(m, message, arg);
 			}
 		}
 	}
