@@ -163,13 +163,7 @@ public static class GameScenes {
 		lamp.AddComponent<MeshRenderer>().sharedMaterial = Host.Material("Lamp");
 		Make("Light", lamp.transform).AddComponent<Light>();
 
-		GameObject checkpoint = Make("Checkpoint", null, new Vector3(0f, 1f, CheckpointZ));
-		Trigger(checkpoint, new Vector3(10f, 2f, 1f));
-		CheckpointParticles particles = checkpoint.AddComponent<CheckpointParticles>();
-		particles.inactive = Make("Inactive", checkpoint.transform);
-		particles.active = Make("Active", checkpoint.transform);
-		particles.active.SetActive(false);
-		checkpoint.AddComponent<Checkpoint>().RespawnPosition = Make("RespawnPosition", checkpoint.transform, new Vector3(0f, 0f, CheckpointZ));
+		Checkpoint("Checkpoint", new Vector3(0f, 1f, CheckpointZ), new Vector3(10f, 2f, 1f));
 
 		GameObject kill = Make("Trigger_Respawn", null, new Vector3(0f, KillVolumeY - 11f, 20f));
 		Trigger(kill, new Vector3(100f, 22f, 200f));
@@ -188,25 +182,30 @@ public static class GameScenes {
 		floor.AddComponent<MeshRenderer>().sharedMaterial = Host.Material("Block");
 	}
 
-	static void Trigger(GameObject go, Vector3 size) {
+	/// <summary>Makes go a trigger box of the size given.</summary>
+	public static void Trigger(GameObject go, Vector3 size) {
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.size = size;
 		box.isTrigger = true;
 	}
 
+	/// <summary>A checkpoint trigger: its particles' inactive and active parts, and its respawn position on the
+	/// path (x 0) level with it.</summary>
+	public static GameObject Checkpoint(string name, Vector3 position, Vector3 size) {
+		GameObject checkpoint = Make(name, null, position);
+		Trigger(checkpoint, size);
+		CheckpointParticles particles = checkpoint.AddComponent<CheckpointParticles>();
+		particles.inactive = Make("Inactive", checkpoint.transform);
+		particles.active = Make("Active", checkpoint.transform);
+		particles.active.SetActive(false);
+		checkpoint.AddComponent<Checkpoint>().RespawnPosition = Make("RespawnPosition", checkpoint.transform, new Vector3(0f, 0f, position.z));
+		return checkpoint;
+	}
+
 	static void BuildMenu() {
 		foreach (string name in new[] { "LoadingManager", "Fader", "InControl" }) Object.Instantiate(ManagerPrefabs[name]).name = name;
 
-		GameObject progressObject = Make("PlayerProgressManager");
-		PlayerProgressManager progress = progressObject.AddComponent<PlayerProgressManager>();
-		progress.popupShowPosition = Make("PopupShow", progressObject.transform, new Vector3(0f, 0f, 0f)).transform;
-		progress.popupHidePosition = Make("PopupHide", progressObject.transform, new Vector3(-400f, 0f, 0f)).transform;
-		progress.popups = new GameObject[3];
-		for (int i = 0; i < progress.popups.Length; i++) {
-			progress.popups[i] = Make("Popup", progressObject.transform, new Vector3(-400f, 100f * i, 0f));
-			Make("Message", progress.popups[i].transform).AddComponent<Text>();
-			progress.popups[i].SetActive(false);
-		}
+		Progress();
 
 		GameObject events = Make("EventSystem");
 		EventSystem eventSystem = events.AddComponent<EventSystem>();
@@ -254,6 +253,20 @@ public static class GameScenes {
 		Host.Wire(newGame.onClick, changer, "GameOverwriteCheck");
 		Host.Wire(confirm.onClick, changer, "StartNewGame");
 		Host.Wire(continueButton.onClick, selector, "LoadSavedGameLevel");
+	}
+
+	/// <summary>The persistent progress keeper the menu makes, with its three popups.</summary>
+	public static void Progress() {
+		GameObject progressObject = Make("PlayerProgressManager");
+		PlayerProgressManager progress = progressObject.AddComponent<PlayerProgressManager>();
+		progress.popupShowPosition = Make("PopupShow", progressObject.transform, new Vector3(0f, 0f, 0f)).transform;
+		progress.popupHidePosition = Make("PopupHide", progressObject.transform, new Vector3(-400f, 0f, 0f)).transform;
+		progress.popups = new GameObject[3];
+		for (int i = 0; i < progress.popups.Length; i++) {
+			progress.popups[i] = Make("Popup", progressObject.transform, new Vector3(-400f, 100f * i, 0f));
+			Make("Message", progress.popups[i].transform).AddComponent<Text>();
+			progress.popups[i].SetActive(false);
+		}
 	}
 
 	static void BuildIntro() {
@@ -468,7 +481,8 @@ public static class GameScenes {
 		return go;
 	}
 
-	static GameObject Make(string name, Transform parent = null, Vector3? position = null) {
+	/// <summary>A new object under parent, at position or else where its parent stands.</summary>
+	public static GameObject Make(string name, Transform parent = null, Vector3? position = null) {
 		var go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent);
 		go.transform.position = position ?? (parent != null ? parent.position : Vector3.zero);

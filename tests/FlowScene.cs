@@ -23,8 +23,8 @@ public static class FlowScene {
 		GameObject demoTimer = new GameObject("DemoTimer");
 		demoTimer.SetActive(false);
 		DemoTimer timer = demoTimer.AddComponent<DemoTimer>();
-		timer.TimerPanel = Make("TimerPanel", demoTimer.transform);
-		timer.TimerTextObject = Make("TimerText", timer.TimerPanel.transform);
+		timer.TimerPanel = GameScenes.Make("TimerPanel", demoTimer.transform);
+		timer.TimerTextObject = GameScenes.Make("TimerText", timer.TimerPanel.transform);
 		timer.TimerTextObject.AddComponent<Text>();
 		Host.Prefab(demoTimer);
 		demoTimer.SetActive(true);
@@ -34,11 +34,11 @@ public static class FlowScene {
 		}
 		Host.Scene("Menu", () => {
 			GameScenes.BuildMenuScene();
-			Make("Credits", GameObject.Find("MainMenu").transform).AddComponent<Button>().gameObject.AddComponent<CreditsButton>();
+			GameScenes.Make("Credits", GameObject.Find("MainMenu").transform).AddComponent<Button>().gameObject.AddComponent<CreditsButton>();
 			GameObject.Find("MenuManager").GetComponent<MenuLevelSelector>().demoTimer = demoTimer;
 		});
 		Host.Scene("DemoComplete", () => {
-			GameObject text = Make("DemoCompleteText");
+			GameObject text = GameScenes.Make("DemoCompleteText");
 			text.AddComponent<Text>();
 			DemoCompleteFade fade = text.AddComponent<DemoCompleteFade>();
 			fade.waitTime = fade.fadeInTime = fade.fadeOutTime = 0.5f;
@@ -46,21 +46,19 @@ public static class FlowScene {
 			fade.returnToMenu = true;
 		});
 		Host.Scene("Credits", () => Clips<Credits>("Credits"));
-		Host.Scene("EndSequence", () => Clips<EndSequence>("EndSequence").saveDataManager = Make("SaveDataManager").AddComponent<SaveDataManager>());
+		Host.Scene("EndSequence", () => Clips<EndSequence>("EndSequence").saveDataManager = GameScenes.Make("SaveDataManager").AddComponent<SaveDataManager>());
 	}
 
 	/// <summary>The kit's level with a split trigger across the way.</summary>
 	static void BuildLevel() {
 		GameScenes.BuildLevel();
-		GameObject sector = Make("Sector", null, new Vector3(0f, 1f, SectorZ));
-		BoxCollider box = sector.AddComponent<BoxCollider>();
-		box.size = new Vector3(10f, 2f, 1f);
-		box.isTrigger = true;
+		GameObject sector = GameScenes.Make("Sector", null, new Vector3(0f, 1f, SectorZ));
+		GameScenes.Trigger(sector, new Vector3(10f, 2f, 1f));
 		sector.AddComponent<SectorTrigger>().triggerId = SectorId;
 	}
 
 	static T Clips<T>(string name) where T : PlayVideoClips {
-		GameObject go = Make(name);
+		GameObject go = GameScenes.Make(name);
 		T clips = go.AddComponent<T>();
 		clips.videoPlayer = go.AddComponent<VideoPlayer>();
 		clips.image = go.AddComponent<RawImage>();
@@ -90,15 +88,8 @@ public static class FlowScene {
 
 	/// <summary>A click on a button wired, as the inspector does, to the target's method.</summary>
 	public static void Press(Object target, string method) {
-		Button button = Make("Button").AddComponent<Button>();
+		Button button = GameScenes.Make("Button").AddComponent<Button>();
 		Host.Wire(button.onClick, target, method);
 		Host.Click(button);
-	}
-
-	static GameObject Make(string name, Transform parent = null, Vector3? position = null) {
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent);
-		go.transform.position = position ?? (parent != null ? parent.position : Vector3.zero);
-		return go;
 	}
 }

@@ -4,7 +4,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 public static class LevelObjectScene {
@@ -80,10 +79,8 @@ public static class LevelObjectScene {
 	}
 
 	public static GameObject Zone<T>(string name, float z, Action<T> set = null) where T : Component {
-		GameObject go = Make(name, null, new Vector3(20f, 1f, z));
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = new Vector3(2f, 2f, 2f);
-		box.isTrigger = true;
+		GameObject go = GameScenes.Make(name, null, new Vector3(20f, 1f, z));
+		GameScenes.Trigger(go, new Vector3(2f, 2f, 2f));
 		T component = go.AddComponent<T>();
 		set?.Invoke(component);
 		return go;
@@ -93,13 +90,13 @@ public static class LevelObjectScene {
 		GameObject go = Zone<PowerupPickup>(type + "Pickup", z);
 		PowerupPickup pickup = go.GetComponent<PowerupPickup>();
 		pickup.PowerupType = type;
-		pickup.visuals = Make("Visuals", go.transform);
+		pickup.visuals = GameScenes.Make("Visuals", go.transform);
 		return pickup;
 	}
 
 	/// <summary>A switch: walk-in when no colour is given, else shot by the matching colour.</summary>
 	public static Switch Switch(float z, SwitchableObject target, bool blue = false, bool red = false, bool yellow = false) {
-		GameObject go = Make("Switch", null, new Vector3(20f, 1f, z));
+		GameObject go = GameScenes.Make("Switch", null, new Vector3(20f, 1f, z));
 		go.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
 		Switch s = go.AddComponent<Switch>();
 		s.attachedObject = new[] { target };
@@ -113,35 +110,35 @@ public static class LevelObjectScene {
 	}
 
 	static GameObject SwitchPiece(string name, GameObject parent) {
-		GameObject go = Make(name, parent.transform);
+		GameObject go = GameScenes.Make(name, parent.transform);
 		SwitchPiece piece = go.AddComponent<SwitchPiece>();
 		piece.anim = go.AddComponent<Animator>();
-		piece.activationParticles = Make("Particles", go.transform).AddComponent<ParticleSystem>();
+		piece.activationParticles = GameScenes.Make("Particles", go.transform).AddComponent<ParticleSystem>();
 		return go;
 	}
 
 	/// <summary>A platform block (a "Modifiable" PlatformProperties) under a MovingPlatform that goes from its
 	/// place to end at 0.5 a step, with its projection shown at the end.</summary>
 	public static MovingPlatform MovingPlatform(Vector3 start, Vector3 end) {
-		GameObject go = Make("MovingPlatform", null, start);
+		GameObject go = GameScenes.Make("MovingPlatform", null, start);
 		MovingPlatform moving = go.AddComponent<MovingPlatform>();
 		moving.endPoint = end;
 		moving.normalSpeed = 0.5f;
-		GameObject block = Make("Platform", go.transform);
+		GameObject block = GameScenes.Make("Platform", go.transform);
 		block.tag = "Modifiable";
 		block.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 4f);
 		block.AddComponent<MeshRenderer>().sharedMaterial = Host.Material("Block");
 		block.AddComponent<PlatformProperties>();
 
-		GameObject shown = Make("Projection", null, end);
+		GameObject shown = GameScenes.Make("Projection", null, end);
 		shown.AddComponent<MeshRenderer>().sharedMaterial = Host.Material("Projection");
 		SwitchPlatformProjection projection = shown.AddComponent<SwitchPlatformProjection>();
 		projection.platformTransform = block.transform;
 		projection.mesh = shown.GetComponent<MeshRenderer>();
-		projection.particles = Make("Particles", shown.transform);
+		projection.particles = GameScenes.Make("Particles", shown.transform);
 		projection.particles.AddComponent<ParticleSystem>();
 		projection.particles.AddComponent<ParticleSystemRenderer>().sharedMaterial = Host.Material("ProjectionParticles");
-		Make("Sparks", projection.particles.transform).AddComponent<ParticleSystem>();
+		GameScenes.Make("Sparks", projection.particles.transform).AddComponent<ParticleSystem>();
 		moving.projection = projection;
 		return moving;
 	}
@@ -149,24 +146,24 @@ public static class LevelObjectScene {
 	/// <summary>An obstacle tagged "Obstacle": its wall (first child) shown by its activation area, struts, and the
 	/// start and destroy effects.</summary>
 	public static Obstacle Obstacle(Obstacle.obstacleType type, float z, bool randomise = false) {
-		GameObject go = Make("Obstacle", null, new Vector3(20f, 1f, z));
+		GameObject go = GameScenes.Make("Obstacle", null, new Vector3(20f, 1f, z));
 		go.tag = "Obstacle";
-		GameObject wall = Make("Wall", go.transform);
+		GameObject wall = GameScenes.Make("Wall", go.transform);
 		wall.AddComponent<BoxCollider>().size = new Vector3(10f, 4f, 1f);
 		ObstacleWallBehaviour behaviour = wall.AddComponent<ObstacleWallBehaviour>();
 		foreach (string colour in new[] { "blue", "red", "yellow" }) {
-			GameScenes.Inspect(behaviour, colour + "ParticleWall", Make(colour + "ParticleWall", wall.transform));
-			GameScenes.Inspect(behaviour, colour + "ParticleFlare", Make(colour + "ParticleFlare", wall.transform));
+			GameScenes.Inspect(behaviour, colour + "ParticleWall", GameScenes.Make(colour + "ParticleWall", wall.transform));
+			GameScenes.Inspect(behaviour, colour + "ParticleFlare", GameScenes.Make(colour + "ParticleFlare", wall.transform));
 		}
-		behaviour.unkillableWallLasers = Make("Lasers", wall.transform);
+		behaviour.unkillableWallLasers = GameScenes.Make("Lasers", wall.transform);
 		Zone<ObstacleActivation>("ActivationArea", z - 5f).transform.SetParent(go.transform);
 
 		Obstacle obstacle = go.AddComponent<Obstacle>();
 		obstacle.type = type;
 		obstacle.randomise = randomise;
 		foreach (string name in new[] { "startSpeedy", "startBouncy", "startSticky", "destroySpeedy", "destroyBouncy", "destroySticky" }) {
-			GameObject effect = Make(name, go.transform);
-			Make("Particles", effect.transform).AddComponent<ParticleSystem>();
+			GameObject effect = GameScenes.Make(name, go.transform);
+			GameScenes.Make("Particles", effect.transform).AddComponent<ParticleSystem>();
 			GameScenes.Inspect(obstacle, name, effect);
 		}
 		StrutColour strut = go.AddComponent<StrutColour>();
@@ -176,7 +173,7 @@ public static class LevelObjectScene {
 	}
 
 	static GameObject Strut(string name, GameObject parent) {
-		GameObject go = Make(name, parent.transform);
+		GameObject go = GameScenes.Make(name, parent.transform);
 		go.AddComponent<MeshRenderer>().materials = new[] { Host.Material("Frame"), Host.Material("Glow") };
 		return go;
 	}
@@ -184,20 +181,18 @@ public static class LevelObjectScene {
 	/// <summary>A super ring of type T: its trigger, the ring mesh with its particles, and the burn effect; the
 	/// first child is a Ring's bounce target.</summary>
 	public static T SuperRing<T>(float z, Vector3? target = null) where T : SuperChargedPower {
-		GameObject go = Make(typeof(T).Name, null, new Vector3(20f, 1f, z));
-		if (target.HasValue) Make("Target", go.transform, target.Value);
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = new Vector3(4f, 4f, 1f);
-		box.isTrigger = true;
-		GameObject ring = Make("Ring", go.transform);
+		GameObject go = GameScenes.Make(typeof(T).Name, null, new Vector3(20f, 1f, z));
+		if (target.HasValue) GameScenes.Make("Target", go.transform, target.Value);
+		GameScenes.Trigger(go, new Vector3(4f, 4f, 1f));
+		GameObject ring = GameScenes.Make("Ring", go.transform);
 		ring.AddComponent<MeshRenderer>().sharedMaterial = Host.Material("Ring");
 		ring.AddComponent<ParticleSystem>();
 		T power = go.AddComponent<T>();
-		power.particleBurn = Make("Burn", go.transform);
+		power.particleBurn = GameScenes.Make("Burn", go.transform);
 		if (power is SuperSticky sticky) {
 			sticky.ring = ring.transform;
 			sticky.targetRotation = 90;
-			Make("RotationHelper").AddComponent<RotationHelper>();
+			GameScenes.Make("RotationHelper").AddComponent<RotationHelper>();
 		}
 		return power;
 	}
@@ -207,11 +202,11 @@ public static class LevelObjectScene {
 	public static HintSystem Hint(float z, int deathsToShow = 0) {
 		GameHintCanvas hints = Object.FindObjectOfType<GameHintCanvas>();
 		if (hints == null) {
-			hints = Make("GameHintCanvas").AddComponent<GameHintCanvas>();
-			hints.transitionInPoint = Make("TransitionIn", hints.transform, new Vector3(-500f, 0f, 0f)).transform;
-			hints.centrePoint = Make("Centre", hints.transform).transform;
+			hints = GameScenes.Make("GameHintCanvas").AddComponent<GameHintCanvas>();
+			hints.transitionInPoint = GameScenes.Make("TransitionIn", hints.transform, new Vector3(-500f, 0f, 0f)).transform;
+			hints.centrePoint = GameScenes.Make("Centre", hints.transform).transform;
 		}
-		GameObject hint = Make("Hint", hints.transform);
+		GameObject hint = GameScenes.Make("Hint", hints.transform);
 		hint.SetActive(false);
 		return Zone<HintSystem>("HintTrigger", z, h => {
 			h.hintObject = hint;
@@ -221,41 +216,14 @@ public static class LevelObjectScene {
 
 	/// <summary>The end portal: its suction area beside "EndLevelPortal" and its "Pull Destination".</summary>
 	public static PlayerSuction Portal(float z) {
-		GameObject portal = Make("Portal", null, new Vector3(20f, 1f, z));
-		Make("Pull Destination", Make("EndLevelPortal", portal.transform).transform, new Vector3(20f, 6f, z + 10f));
+		GameObject portal = GameScenes.Make("Portal", null, new Vector3(20f, 1f, z));
+		GameScenes.Make("Pull Destination", GameScenes.Make("EndLevelPortal", portal.transform).transform, new Vector3(20f, 6f, z + 10f));
 		PlayerSuction suction = Zone<PlayerSuction>("Suction", z).GetComponent<PlayerSuction>();
 		suction.transform.SetParent(portal.transform);
 		return suction;
 	}
 
 	public static GameObject Checkpoint(float z) {
-		GameObject go = Zone<CheckpointParticles>("LaterCheckpoint", z, p => {
-			p.inactive = Make("Inactive", p.transform);
-			p.active = Make("Active", p.transform);
-			p.active.SetActive(false);
-		});
-		go.AddComponent<Checkpoint>().RespawnPosition = Make("RespawnPosition", go.transform, new Vector3(0f, 0f, z));
-		return go;
-	}
-
-	/// <summary>The persistent progress keeper the menu makes, with its popups.</summary>
-	public static void Progress() {
-		GameObject go = Make("PlayerProgressManager");
-		PlayerProgressManager progress = go.AddComponent<PlayerProgressManager>();
-		progress.popupShowPosition = Make("PopupShow", go.transform).transform;
-		progress.popupHidePosition = Make("PopupHide", go.transform, new Vector3(-400f, 0f, 0f)).transform;
-		progress.popups = Enumerable.Range(0, 3).Select(i => {
-			GameObject popup = Make("Popup", go.transform, new Vector3(-400f, 100f * i, 0f));
-			Make("Message", popup.transform).AddComponent<Text>();
-			popup.SetActive(false);
-			return popup;
-		}).ToArray();
-	}
-
-	public static GameObject Make(string name, Transform parent = null, Vector3? position = null) {
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent);
-		go.transform.position = position ?? (parent != null ? parent.position : Vector3.zero);
-		return go;
+		return GameScenes.Checkpoint("LaterCheckpoint", new Vector3(20f, 1f, z), new Vector3(2f, 2f, 2f));
 	}
 }

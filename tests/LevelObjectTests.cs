@@ -195,7 +195,7 @@ public class LevelObjectTests : GameTest {
 		MovingObstacle block = null;
 		GameObject target = null;
 		S.Load(() => {
-			block = S.Make("MovingBlock", null, new Vector3(40f, 1f, 0f)).AddComponent<MovingObstacle>();
+			block = GameScenes.Make("MovingBlock", null, new Vector3(40f, 1f, 0f)).AddComponent<MovingObstacle>();
 			block.gameObject.AddComponent<BoxCollider>();
 			block.xAxis = true;
 			block.speed = 5f;
@@ -213,12 +213,12 @@ public class LevelObjectTests : GameTest {
 	public void Job25_UnkillableObstaclePlaysOnlyWhileThePlayerIsNear() {
 		UnkillableObstacleBehaviour piece = null;
 		S.Load(() => {
-			GameObject controller = S.Make("UnkillableObstacle", null, new Vector3(0f, 1f, 50f));
+			GameObject controller = GameScenes.Make("UnkillableObstacle", null, new Vector3(0f, 1f, 50f));
 			controller.AddComponent<UnkillableObstacleController>();
-			GameObject go = S.Make("Piece", controller.transform);
+			GameObject go = GameScenes.Make("Piece", controller.transform);
 			go.AddComponent<Animator>();
 			piece = go.AddComponent<UnkillableObstacleBehaviour>();
-			piece.particles = new[] { S.Make("Lasers", go.transform) };
+			piece.particles = new[] { GameScenes.Make("Lasers", go.transform) };
 		});
 		Assert.True(piece.GetComponent<Animator>().enabled);
 		Assert.True(piece.particles[0].activeSelf);
@@ -352,7 +352,7 @@ public class LevelObjectTests : GameTest {
 		GameObject sector = null;
 		S.Load(() => {
 			sector = S.Zone<SectorTrigger>("Sector", 40f, t => t.triggerId = 1);
-			S.Progress();
+			GameScenes.Progress();
 		});
 		EndLevelScoring scoring = Object.FindObjectOfType<EndLevelScoring>();
 		S.Enter(sector);

@@ -77,31 +77,14 @@ public static class PlayScene {
 		return platform;
 	}
 
-	/// <summary>A trigger box the player walks into (GameScenes.Contacts).</summary>
-	public static GameObject Trigger(string name, Vector3 center, Vector3 size) {
-		var go = new GameObject(name);
-		go.transform.position = center;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		return go;
-	}
-
 	/// <summary>A sticky wall along z from z0 to z1 at x, its end points at both ends.</summary>
 	public static ModifiableWall StickyWall(float x, float z0, float z1) {
 		PlatformProperties platform = Platform("Wall", new Vector3(x, 5f, (z0 + z1) / 2f), new Vector3(1f, 10f, z1 - z0), "ModifiableWall");
 		platform.sticky = true;
 		ModifiableWall wall = platform.gameObject.AddComponent<ModifiableWall>();
-		wall.startpoint = Point("Start", platform.transform, new Vector3(x, 5f, z0));
-		wall.endpoint = Point("End", platform.transform, new Vector3(x, 5f, z1));
+		wall.startpoint = GameScenes.Make("Start", platform.transform, new Vector3(x, 5f, z0));
+		wall.endpoint = GameScenes.Make("End", platform.transform, new Vector3(x, 5f, z1));
 		return wall;
-	}
-
-	static GameObject Point(string name, Transform parent, Vector3 position) {
-		var go = new GameObject(name);
-		go.transform.SetParent(parent);
-		go.transform.position = position;
-		return go;
 	}
 
 	/// <summary>Fills the level's pause menu: the level name, Reload and Menu buttons (MenuSettings; Menu
