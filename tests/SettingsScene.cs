@@ -1,4 +1,4 @@
-using System.Reflection;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -26,11 +26,6 @@ static class SettingsScene {
 		public PostProcessingBehaviour camera;
 		public PostProcessingProfile withAntiAliasing, withoutAntiAliasing;
 		public Pause pause;
-	}
-
-	/// <summary>Sets a field the inspector sets, a private one too.</summary>
-	public static void Set(object target, string field, object value) {
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	public static T Add<T>(string name, Component parent = null) where T : Component {
@@ -72,6 +67,19 @@ static class SettingsScene {
 		NewButton("PopupDiscard", manager.discardChangesPopup.transform, manager, "DiscardChanges");
 		manager.discardChangesPopup.SetActive(false);
 		return manager;
+	}
+
+	/// <summary>Loads "Menu" (the build's first scene, then the others given) holding the menu's managers and the
+	/// page built on them, runs a frame, opens the page with its "Open..." button and runs a frame.</summary>
+	public static T OpenPage<T>(System.Func<MenuScreenManager, T> build, params string[] otherScenes) where T : SettingsBase {
+		T page = null;
+		Host.SetScenes(new[] { "Menu" }.Concat(otherScenes).ToArray());
+		Host.Scene("Menu", () => page = build(Menu()));
+		Host.Start();
+		Host.Frames(1);
+		Click("Open" + page.name);
+		Host.Frames(1);
+		return page;
 	}
 
 	/// <summary>The page's "Open..." button opens it and makes it the page the back button asks about.</summary>
@@ -193,6 +201,16 @@ static class SettingsScene {
 		return pad;
 	}
 
+	/// <summary>Loads "Level", the build's only scene, holding a level, and runs its first frame.</summary>
+	public static Level StartLevel() {
+		Level level = null;
+		Host.SetScenes("Level");
+		Host.Scene("Level", () => level = NewLevel());
+		Host.Start();
+		Host.Frames(1);
+		return level;
+	}
+
 	/// <summary>A level: the menu managers of its pause menu, the pause, the game manager, the persistent
 	/// settings and the player's camera, the controls manager, the player and the HUD with its prompts.
 	/// The parts PlayerInput drives stay on an inactive child, so only the input runs and the tests read
@@ -227,11 +245,11 @@ static class SettingsScene {
 		level.input = player.AddComponent<PlayerInput>();
 		level.movement = parts.AddComponent<PlayerMovement>();
 		level.look = Add<MouseLook>("Head", parts.transform);
-		Set(level.input, "playerMovement", level.movement);
-		Set(level.input, "playerShooting", parts.AddComponent<PlayerShooting>());
-		Set(level.input, "mouseLook", level.look);
-		Set(level.input, "gunSway", parts.AddComponent<GunSway>());
-		Set(level.input, "cameraHeadBob", parts.AddComponent<CameraHeadBob>());
+		GameScenes.Inspect(level.input, "playerMovement", level.movement);
+		GameScenes.Inspect(level.input, "playerShooting", parts.AddComponent<PlayerShooting>());
+		GameScenes.Inspect(level.input, "mouseLook", level.look);
+		GameScenes.Inspect(level.input, "gunSway", parts.AddComponent<GunSway>());
+		GameScenes.Inspect(level.input, "cameraHeadBob", parts.AddComponent<CameraHeadBob>());
 
 		Component hud = Add<Image>("HUD");
 		level.hints = new Text[6];
@@ -239,12 +257,12 @@ static class SettingsScene {
 		HintsUIButtonTextSetter hints = Add<HintsUIButtonTextSetter>("Hints", hud);
 		for (int i = 0; i < hintFields.Length; i++) {
 			level.hints[i] = Add<Text>(hintFields[i], hints);
-			Set(hints, hintFields[i], level.hints[i]);
+			GameScenes.Inspect(hints, hintFields[i], level.hints[i]);
 		}
 		PowerupUIButtonTextSetter powerups = Add<PowerupUIButtonTextSetter>("Powerups", hud);
-		Set(powerups, "blueText", level.bluePowerup = Add<Text>("BluePowerup", powerups));
-		Set(powerups, "redText", level.redPowerup = Add<Text>("RedPowerup", powerups));
-		Set(powerups, "yellowText", level.yellowPowerup = Add<Text>("YellowPowerup", powerups));
+		GameScenes.Inspect(powerups, "blueText", level.bluePowerup = Add<Text>("BluePowerup", powerups));
+		GameScenes.Inspect(powerups, "redText", level.redPowerup = Add<Text>("RedPowerup", powerups));
+		GameScenes.Inspect(powerups, "yellowText", level.yellowPowerup = Add<Text>("YellowPowerup", powerups));
 		level.pauseIcon = Add<Image>("PauseIcon", hud);
 		UpdatePauseUI pauseUI = level.pauseIcon.gameObject.AddComponent<UpdatePauseUI>();
 		pauseUI.keyboard = level.keyboardSprite = Host.Sprite("Keyboard");

@@ -48,21 +48,10 @@ public class SettingsTests : GameTest {
 		Assert.Empty(Host.Errors);
 	}
 
-	AudioSettings OpenAudioPage(AudioMixer mixer) {
-		AudioSettings audio = null;
-		Host.SetScenes("Menu");
-		Host.Scene("Menu", () => audio = SettingsScene.AudioPage(SettingsScene.Menu(), mixer));
-		Host.Start();
-		Host.Frames(1);
-		SettingsScene.Click("OpenAudioPage");
-		Host.Frames(1);
-		return audio;
-	}
-
 	[Fact]
 	public void AudioSliderAtItsMinimumSilencesTheMixer() {
 		AudioMixer mixer = Host.Mixer("Mixer");
-		AudioSettings audio = OpenAudioPage(mixer);
+		AudioSettings audio = SettingsScene.OpenPage(m => SettingsScene.AudioPage(m, mixer));
 		audio.sfxSlider.value = audio.sfxSlider.minValue;
 		Assert.Equal(-80f, Mixer(mixer, "sfxVol"));
 		Assert.Equal("0 %", audio.sfxPercent.text);
@@ -72,7 +61,7 @@ public class SettingsTests : GameTest {
 	public void AudioDiscardRestoresTheSavedLevels() {
 		PlayerPrefs.SetFloat("MusicVolume", -10f);
 		AudioMixer mixer = Host.Mixer("Mixer");
-		AudioSettings audio = OpenAudioPage(mixer);
+		AudioSettings audio = SettingsScene.OpenPage(m => SettingsScene.AudioPage(m, mixer));
 		audio.musicSlider.value = -30f;
 		SettingsScene.Click("Back");
 		SettingsScene.Click("PopupDiscard");
@@ -88,7 +77,7 @@ public class SettingsTests : GameTest {
 	public void AudioResetGoesToFullVolumeSilentlyAndUnsaved() {
 		PlayerPrefs.SetFloat("SfxVolume", -30f);
 		AudioMixer mixer = Host.Mixer("Mixer");
-		AudioSettings audio = OpenAudioPage(mixer);
+		AudioSettings audio = SettingsScene.OpenPage(m => SettingsScene.AudioPage(m, mixer));
 		Host.Seconds(1f);
 		SettingsScene.Click("AudioReset");
 		Assert.Equal(0f, Mixer(mixer, "sfxVol"));
@@ -102,15 +91,9 @@ public class SettingsTests : GameTest {
 	[Fact]
 	public void Job12_VideoSettingsAreAppliedSavedAndReachTheNextScene() {
 		PlayerPrefs.SetInt("antialiasing", 0);
-		ResolutionSettingScript video = null;
 		SettingsScene.Level level = null;
-		Host.SetScenes("Menu", "Level");
-		Host.Scene("Menu", () => video = SettingsScene.VideoPage(SettingsScene.Menu()));
 		Host.Scene("Level", () => level = SettingsScene.NewLevel());
-		Host.Start();
-		Host.Frames(1);
-		SettingsScene.Click("OpenVideoPage");
-		Host.Frames(1);
+		ResolutionSettingScript video = SettingsScene.OpenPage(SettingsScene.VideoPage, "Level");
 		Assert.Equal("1920 x 1080 @ 60", video.currentResTextObject.text);
 		Assert.Equal("Ultra", video.currentQualityTextObject.text);
 
@@ -143,13 +126,7 @@ public class SettingsTests : GameTest {
 		PlayerPrefs.SetInt("fullScreen", 0);
 		PlayerPrefs.SetInt("quality", 1);
 		PlayerPrefs.SetInt("antialiasing", 0);
-		ResolutionSettingScript video = null;
-		Host.SetScenes("Menu");
-		Host.Scene("Menu", () => video = SettingsScene.VideoPage(SettingsScene.Menu()));
-		Host.Start();
-		Host.Frames(1);
-		SettingsScene.Click("OpenVideoPage");
-		Host.Frames(1);
+		ResolutionSettingScript video = SettingsScene.OpenPage(SettingsScene.VideoPage);
 		Assert.Equal(1280, Screen.width);
 		Assert.False(Screen.fullScreen);
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
@@ -162,13 +139,7 @@ public class SettingsTests : GameTest {
 
 	[Fact]
 	public void VideoDiscardRestoresTheShownSettingsAndSavesNothing() {
-		ResolutionSettingScript video = null;
-		Host.SetScenes("Menu");
-		Host.Scene("Menu", () => video = SettingsScene.VideoPage(SettingsScene.Menu()));
-		Host.Start();
-		Host.Frames(1);
-		SettingsScene.Click("OpenVideoPage");
-		Host.Frames(1);
+		ResolutionSettingScript video = SettingsScene.OpenPage(SettingsScene.VideoPage);
 		SettingsScene.Click("ResolutionUp");
 		SettingsScene.Click("QualityDown");
 		video.blurToggle.isOn = false;
@@ -205,15 +176,9 @@ public class SettingsTests : GameTest {
 	// Job 13
 	[Fact]
 	public void Job13_KeysReboundAndMouseOptionsAppliedDriveThePlayer() {
-		KeybindingUI keys = null;
 		SettingsScene.Level level = null;
-		Host.SetScenes("Menu", "Level");
-		Host.Scene("Menu", () => keys = SettingsScene.KeyboardPage(SettingsScene.Menu()));
 		Host.Scene("Level", () => level = SettingsScene.NewLevel());
-		Host.Start();
-		Host.Frames(1);
-		SettingsScene.Click("OpenKeyboardPage");
-		Host.Frames(1);
+		KeybindingUI keys = SettingsScene.OpenPage(SettingsScene.KeyboardPage, "Level");
 		Assert.Equal("W", SettingsScene.Label("ForwardButton"));
 		SettingsScene.Click("ForwardButton");
 		Assert.Equal("...", SettingsScene.Label("ForwardButton"));
@@ -239,20 +204,9 @@ public class SettingsTests : GameTest {
 		Assert.Empty(Host.Errors);
 	}
 
-	KeybindingUI OpenKeyboardPage() {
-		KeybindingUI keys = null;
-		Host.SetScenes("Menu");
-		Host.Scene("Menu", () => keys = SettingsScene.KeyboardPage(SettingsScene.Menu()));
-		Host.Start();
-		Host.Frames(1);
-		SettingsScene.Click("OpenKeyboardPage");
-		Host.Frames(1);
-		return keys;
-	}
-
 	[Fact]
 	public void ListeningRefusesEscapeAndKeepsTheBinding() {
-		OpenKeyboardPage();
+		SettingsScene.OpenPage(SettingsScene.KeyboardPage);
 		SettingsScene.Click("JumpButton");
 		Host.Tap(KeyCode.Escape);
 		Assert.Equal("Space", SettingsScene.Label("JumpButton"));
@@ -263,7 +217,7 @@ public class SettingsTests : GameTest {
 
 	[Fact]
 	public void AMouseButtonBoundToOneShotIsTakenFromTheOther() {
-		OpenKeyboardPage();
+		SettingsScene.OpenPage(SettingsScene.KeyboardPage);
 		SettingsScene.Click("ShootBlueButton");
 		Host.Tap(KeyCode.Mouse1);
 		Assert.Equal("Mouse-2", SettingsScene.Label("ShootBlueButton"));
@@ -272,7 +226,7 @@ public class SettingsTests : GameTest {
 
 	[Fact]
 	public void KeyboardDiscardDropsTheRebindingAndRestoresTheMouseOptions() {
-		KeybindingUI keys = OpenKeyboardPage();
+		KeybindingUI keys = SettingsScene.OpenPage(SettingsScene.KeyboardPage);
 		SettingsScene.Click("ForwardButton");
 		Host.Tap(KeyCode.I);
 		keys.MouseSensSlider.value = 9f;
@@ -287,15 +241,9 @@ public class SettingsTests : GameTest {
 	// Job 14
 	[Fact]
 	public void Job14_ControllerLayoutAndLookAppliedDriveThePlayer() {
-		ControllerLayoutSelector pad = null;
 		SettingsScene.Level level = null;
-		Host.SetScenes("Menu", "Level");
-		Host.Scene("Menu", () => pad = SettingsScene.ControllerPage(SettingsScene.Menu()));
 		Host.Scene("Level", () => level = SettingsScene.NewLevel());
-		Host.Start();
-		Host.Frames(1);
-		SettingsScene.Click("OpenControllerPage");
-		Host.Frames(1);
+		ControllerLayoutSelector pad = SettingsScene.OpenPage(SettingsScene.ControllerPage, "Level");
 		Assert.Equal("Jump 1", pad.jumpText.text);
 		SettingsScene.Click("NextLayout");
 		Assert.Equal("2", pad.PresetValueText.text);
@@ -332,13 +280,7 @@ public class SettingsTests : GameTest {
 
 	[Fact]
 	public void ControllerDiscardRestoresTheLayoutAndSavesNothing() {
-		ControllerLayoutSelector pad = null;
-		Host.SetScenes("Menu");
-		Host.Scene("Menu", () => pad = SettingsScene.ControllerPage(SettingsScene.Menu()));
-		Host.Start();
-		Host.Frames(1);
-		SettingsScene.Click("OpenControllerPage");
-		Host.Frames(1);
+		ControllerLayoutSelector pad = SettingsScene.OpenPage(SettingsScene.ControllerPage);
 		SettingsScene.Click("NextLayout");
 		SettingsScene.Click("Back");
 		Assert.True(pad.ChangesMade());
@@ -363,11 +305,7 @@ public class SettingsTests : GameTest {
 	// Job 15
 	[Fact]
 	public void Job15_PromptsShowTheBindingsOfTheDeviceLastUsed() {
-		SettingsScene.Level level = null;
-		Host.SetScenes("Level");
-		Host.Scene("Level", () => level = SettingsScene.NewLevel());
-		Host.Start();
-		Host.Frames(1);
+		SettingsScene.Level level = SettingsScene.StartLevel();
 		Host.Tap(KeyCode.W);
 		Assert.Equal("<color=green>W, S, A, D</color> to Move", level.hints[0].text);
 		Assert.Equal("Press <color=green>Mouse-1</color> to Shoot Blue", level.hints[3].text);
@@ -387,11 +325,7 @@ public class SettingsTests : GameTest {
 
 	[Fact]
 	public void PromptsFollowTheDeviceAfterThePauseReloadsTheBindings() {
-		SettingsScene.Level level = null;
-		Host.SetScenes("Level");
-		Host.Scene("Level", () => level = SettingsScene.NewLevel());
-		Host.Start();
-		Host.Frames(1);
+		SettingsScene.Level level = SettingsScene.StartLevel();
 		Host.Tap(KeyCode.W);
 		level.pause.TogglePause();
 		level.pause.TogglePause();
