@@ -12,15 +12,20 @@ public class ScoresTests : GameTest {
 		return SceneManager.GetActiveScene().name;
 	}
 
-	/// <summary>A time-attack run of the level ended after the given seconds, the sector passed at
-	/// 20 s, up to the score screen.</summary>
-	static void PlayLevelToScoreScreen(float seconds) {
+	/// <summary>The level loaded in time attack, with the score screen after it, and its timer started.</summary>
+	static void StartTimedLevel() {
 		ScoresScene.SetScenes();
 		ScoresScene.Level(level, GameInstantiator.GameMode.TimeAttack);
 		ScoresScene.ScoreScreenScene();
 		Host.Start(3);
 		Host.Frames(1);
 		Object.FindObjectOfType<EndLevelScoring>().StartTimer();
+	}
+
+	/// <summary>A time-attack run of the level ended after the given seconds, the sector passed at
+	/// 20 s, up to the score screen.</summary>
+	static void PlayLevelToScoreScreen(float seconds) {
+		StartTimedLevel();
 		Host.Seconds(20);
 		ScoresScene.PassSector();
 		Host.Seconds(seconds - 20);
@@ -143,14 +148,7 @@ public class ScoresTests : GameTest {
 	[Fact]
 	public void Job35_StandardSpeedrunPlaysTheFortyLevelsThenSavesAndShowsTheRun() {
 		PlayerPrefs.SetString("PlayerName", "Ana");
-		ScoresScene.SetScenes();
-		ScoresScene.SpeedrunMenu();
-		ScoresScene.SpeedrunScoreScreenScene();
-		foreach (string name in LevelNames.GetStoryLevelNames().Concat(LevelNames.GetBonusLevelNames())) {
-			ScoresScene.Level(name, GameInstantiator.GameMode.TimeAttack);
-		}
-		Host.Start();
-		Host.Frames(1);
+		ScoresScene.StartSpeedrunMenu();
 
 		ScoresScene.Click("StandardSpeedrun");
 		var played = ScoresScene.PlaySpeedrun(100);
@@ -198,12 +196,7 @@ public class ScoresTests : GameTest {
 	[InlineData(true, "Completed ")]
 	[InlineData(false, "Failed ")]
 	public void Job37_LeavingALevelSendsCompletedOrFailedOnce(bool reachTheEnd, string eventName) {
-		ScoresScene.SetScenes();
-		ScoresScene.Level(level, GameInstantiator.GameMode.TimeAttack);
-		ScoresScene.ScoreScreenScene();
-		Host.Start(3);
-		Host.Frames(1);
-		Object.FindObjectOfType<EndLevelScoring>().StartTimer();
+		StartTimedLevel();
 		Host.Seconds(30);
 		if (reachTheEnd) {
 			ScoresScene.EndLevel();
@@ -407,14 +400,7 @@ public class ScoresTests : GameTest {
 	[InlineData("SeededSpeedrun", "abc")]
 	[InlineData("RandomSpeedrun", null)]
 	public void RandomOrderedSpeedrunIsSavedWithItsSeedAndListedBySeed(string button, string seed) {
-		ScoresScene.SetScenes();
-		ScoresScene.SpeedrunMenu();
-		ScoresScene.SpeedrunScoreScreenScene();
-		foreach (string name in LevelNames.GetStoryLevelNames().Concat(LevelNames.GetBonusLevelNames())) {
-			ScoresScene.Level(name, GameInstantiator.GameMode.TimeAttack);
-		}
-		Host.Start();
-		Host.Frames(1);
+		ScoresScene.StartSpeedrunMenu();
 		if (seed != null) Object.FindObjectOfType<TMPro.TMP_InputField>().text = seed;
 
 		ScoresScene.Click(button);
