@@ -32,6 +32,17 @@ public class MenuTests : GameTest {
 		return menu;
 	}
 
+	// The popup's Play into the level, then the pause menu's return to the menu: the new menu, half a second on.
+	static MenuScene PlayAndReturn(MenuScene menu, string level) {
+		Host.Click(menu.playButton);
+		Assert.True(Loaded(level));
+		LoadingManager.instance.LoadMenu();
+		Assert.True(Loaded("Menu"));
+		menu = MenuScene.Current;
+		Host.Seconds(0.5f);
+		return menu;
+	}
+
 	// The first story levels completed, as each level's end records them.
 	static void Completed(int storyLevels) {
 		for (int i = 0; i < storyLevels; i++) PlayerProgressManager.Instance.UpdateLevelProgress(LevelNames.GetStoryLevelName(i));
@@ -167,12 +178,7 @@ public class MenuTests : GameTest {
 		Assert.Equal("1:20.67", menu.goldTime.text);
 		Assert.Equal("Gold", menu.popupMedal.sprite.name);
 
-		Host.Click(menu.playButton);
-		Assert.True(Loaded(level));
-		LoadingManager.instance.LoadMenu();
-		Assert.True(Loaded("Menu"));
-		menu = MenuScene.Current;
-		Host.Seconds(0.5f);
+		menu = PlayAndReturn(menu, level);
 		Assert.True(menu.levelSelect.activeSelf);
 		Assert.True(menu.storyGroups[1].activeSelf);
 		Assert.False(menu.storyGroups[0].activeSelf);
@@ -272,13 +278,7 @@ public class MenuTests : GameTest {
 		Host.Click(menu.nextArrow);
 		Host.Seconds(0.3f);
 		Host.Click(menu.bonusButtons[8]);
-		Host.Click(menu.playButton);
-		Assert.True(Loaded(level));
-
-		LoadingManager.instance.LoadMenu();
-		Assert.True(Loaded("Menu"));
-		menu = MenuScene.Current;
-		Host.Seconds(0.5f);
+		menu = PlayAndReturn(menu, level);
 		Assert.True(menu.bonusGroups[2].activeSelf);
 		Assert.False(menu.bonusGroups[0].activeSelf);
 		Assert.False(menu.storyGroups[0].transform.parent.gameObject.activeSelf);
