@@ -8,6 +8,8 @@ using Object = UnityEngine.Object;
 
 public class FlowTests : GameTest {
 	public FlowTests() {
+		// Each test is a new run of the program: the session's flags (a bonus level played) last for a run.
+		Blackboard.RemoveKey("bonuslevels");
 		FlowScene.Install();
 	}
 
