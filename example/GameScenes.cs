@@ -45,6 +45,7 @@ public static class GameScenes {
 			ManagerPrefabs[name] = Prefab(name, BuildManager);
 		PlayerPrefab = Prefab("PlayerCapsule", BuildPlayer);
 		gameModeOverride = Prefab("GameModeOverride", go => go.AddComponent<GameModeOverride>());
+		Host.Resource("noBounce", new PhysicMaterial("noBounce"));
 		touching.Clear();
 		player = null;
 
