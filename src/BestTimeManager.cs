@@ -13,11 +13,8 @@ public class BestTimeManager : MonoBehaviour {
 	string defaultTime = "-:--.--";
 
 	private string GetTime(float medalTime) {
-		string timeText = string.Empty;
-		// Minutes and seconds are truncated and hundredths are rounded, e.g. 125.456 gives
-		// "2:05.46".
-		timeText = string.Format("{0}:{1:00}.{2:00}", (int)medalTime / 60, (int)medalTime % 60, (medalTime % 1) * 100);
-		return timeText;
+		// Read as the score screen and the top list show it, e.g. 125.456 gives "2:05.46".
+		return ScoreList.ToMinuteSecondsFromSeconds(medalTime);
 	}
 
 	public void UpdateTimesDisplay(string levelName) {

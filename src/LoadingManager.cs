@@ -100,7 +100,7 @@ public class LoadingManager : MonoBehaviour
 					LoadMenu();
 				}
 			}
-			else if (progressManager != null && progressManager.CheckLevelUnlocked(nextLevel) ||
+			else if (progressManager != null && nextLevel > 0 && progressManager.CheckLevelUnlocked(nextLevel - 1) ||
 				(progressManager == null || (gameModeOverride != null && gameModeOverride.GameMode == GameInstantiator.GameMode.Story)))                
 			{
 				/*

@@ -26,12 +26,16 @@ public class PersistentSettings : MonoBehaviour
 			Destroy(gameObject);
 		}
 
-		CheckPostProcessingProfile();
+		// Each scene's copy refreshes the kept instance, so a setting changed since is read.
+		instance.CheckPostProcessingProfile();
 	}
 
 	void OnDestroy()
 	{
-		instance = null;
+		if (instance == this)
+		{
+			instance = null;
+		}
 	}
 
 	void CheckPostProcessingProfile()
@@ -42,7 +46,8 @@ public class PersistentSettings : MonoBehaviour
 		}
 		else
 		{
-			// First run stores 1 (on) but AntiAliasingOn stays false until the next load.
+			// First run stores 1 (on).
+			AntiAliasingOn = true;
 			PlayerPrefs.SetInt("antialiasing", 1);
 		}
 	}

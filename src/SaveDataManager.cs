@@ -109,8 +109,8 @@ public class SaveDataManager : MonoBehaviour
             return;
         }
 
-        // Only level ids below 20 are saved; higher ids leave the stored value as it was.
-        if (levelId < 20)
+        // Story levels stand at ids 1 to 20; ids past the story leave the stored value as it was.
+        if (levelId <= 20)
         {
             PlayerPrefs.SetInt(saveGameID, levelId);
         }

@@ -10,8 +10,8 @@ public abstract class SettingsBase : MonoBehaviour {
     protected virtual void OnEnable() { 
         changesMade = false;
 
-        // A listener is added on every enable and removed only on destroy, so reopening the panel
-        // adds another save call per click.
+        // The listener of an earlier enable is dropped, so one click saves once.
+        applyButton.onClick.RemoveAllListeners();
         applyButton.onClick.AddListener( () => SaveSettings() );
     }
 

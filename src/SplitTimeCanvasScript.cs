@@ -116,7 +116,7 @@ void Start () {
       
 
         // Text is updated even with UI hidden, but the panel only appears when showUi is on.
-        if(Preferences.GetBool(Preferences.Preference.showUi))
+        if(Preferences.GetBool(Preferences.Preference.showUi, true))
         {
             BothTimesObject.SetActive(true);
         }

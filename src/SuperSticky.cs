@@ -60,18 +60,8 @@ public class SuperSticky : SuperChargedPower
 
     private Vector3 GetTargetDirection()
     {
-        Vector3 targetDirection = Vector3.zero;
-
-        if (rotationDirection == Direction.Left)
-        {
-            targetDirection = -transform.forward;
-        }
-        else
-        {
-            targetDirection = transform.forward;
-        }
-
-        return targetDirection;
+        // RotateTriangleToDirection has already turned forward by the ring's direction.
+        return transform.forward;
     }
 
     private bool CheckValidTargetRotation()
@@ -124,7 +114,7 @@ public class SuperSticky : SuperChargedPower
         Quaternion startingRotation = rotationHelper.transform.localRotation;
 
         // This local value hides the targetRotation field. It is a 90 degree turn about the ring's
-        // forward axis, or its reverse for Left, applied on top of the current helper rotation.
+        // forward axis, as turned for its direction, applied on top of the current helper rotation.
         Quaternion targetRotation = Quaternion.AngleAxis(90, GetTargetDirection());
         targetRotation *= startingRotation;
 

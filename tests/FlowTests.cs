@@ -166,6 +166,16 @@ public class FlowTests : GameTest {
 		Assert.Equal(new[] { "LoadingScreen", Story(5) }, loads);
 	}
 
+	[Fact]
+	public void Job10_ALevelsEndGoesOnToTheNextLevelWhenItIsUnlocked() {
+		FlowScene.Menu().LoadLevel(Story(1));
+		Assert.True(FlowScene.Reach(Story(1)));
+		PlayerProgressManager.Instance.UpdateLevelProgress(Story(2));
+		EnvironmentController.Instance.EndGame(true);
+		Assert.True(FlowScene.Reach(Story(2)));
+		Assert.Empty(Host.Errors);
+	}
+
 	// 30. Timer and splits
 	[Fact]
 	public void Job30_MovingStartsTheTimerAndASplitShowsItsGainOnTheSavedOne() {
@@ -174,6 +184,7 @@ public class FlowTests : GameTest {
 		Assert.True(score.TimerStarted());
 		Assert.InRange(sector.triggerTime, 0.1f, score.currentTime);
 		SplitTimeCanvasScript split = SplitTimeCanvasScript.instance;
+		Assert.True(split.BothTimesObject.activeSelf);
 		Assert.Equal(Clock(sector.triggerTime), split.TimeText.GetComponent<Text>().text);
 		Text gain = split.ImprovementText.GetComponent<Text>();
 		Assert.Equal(Clock(50f - sector.triggerTime), gain.text);
@@ -241,6 +252,13 @@ public class FlowTests : GameTest {
 		Assert.Equal(4, instantiator.NextLevelIndex);
 		Assert.Equal(3, SaveDataManager.GetSavedGameLevelId());
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job38_TheLastStoryLevelIsSavedToo() {
+		Host.Start(20);
+		Host.Frames(2);
+		Assert.Equal(20, SaveDataManager.GetSavedGameLevelId());
 	}
 
 	[Theory]

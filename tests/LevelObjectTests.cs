@@ -264,6 +264,23 @@ public class LevelObjectTests : GameTest {
 		Assert.Empty(Host.Errors);
 	}
 
+	// A ring stood with its right axis along the way: its turn is a roll, to the wall CalculateSlope reads for its rotation.
+	[Theory]
+	[InlineData(SuperSticky.Direction.Left, -90, -20f)]
+	[InlineData(SuperSticky.Direction.Right, 90, 20f)]
+	public void Job26_StickyRingsTurnThePlayerToTheSideOfTheirRotation(SuperSticky.Direction direction, int rotation, float gravityX) {
+		SuperSticky sticky = null;
+		S.Load(() => {
+			sticky = S.SuperRing<SuperSticky>(30f);
+			sticky.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+			sticky.rotationDirection = direction;
+			sticky.targetRotation = rotation;
+		});
+		S.Enter(sticky.gameObject);
+		S.Idle(1f);
+		Assert.Equal(gravityX, Physics.gravity.x, 2);
+	}
+
 	// What the player used and a checkpoint then saved stays used after a death; the pause menu's Reload brings all back.
 	[Theory]
 	[InlineData(false)]

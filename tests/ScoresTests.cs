@@ -88,6 +88,18 @@ public class ScoresTests : GameTest {
 	}
 
 	[Fact]
+	public void Job32_ThePopupReadsTheBestTimeAsTheMenuPanelShowsIt() {
+		SQLInterface.AddHighScoreTime("Ana", level, 87.997f);
+		ScoresScene.SetScenes();
+		ScoresScene.BestTimesMenu(level);
+		Host.Start();
+		Host.Frames(1);
+		Object.FindObjectOfType<BestTimeManager>().UpdateTimesDisplay(level);
+		Assert.Equal("1:28.00", ScoresScene.Text("MenuBest"));
+		Assert.Equal("1:28.00", ScoresScene.Text("PopupPlayer"));
+	}
+
+	[Fact]
 	public void Job33_ProgressRecordsTheStoryAndUnlocksBonusLevelsLevelSelectAndSpeedrun() {
 		ScoresScene.SetScenes();
 		ScoresScene.ProgressMenu();

@@ -41,11 +41,26 @@ public class SettingsTests : GameTest {
 
 		Host.Start();
 		Host.Frames(1);
+		Assert.All(music, m => Assert.Equal(0.1f, m.volume, 3));
 		SettingsScene.Click("OpenAudioPage");
 		Host.Frames(1);
 		Assert.Equal(-20f, audio.musicSlider.value);
 		Assert.Equal("75 %", audio.masterPercent.text);
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ApplyPressedOnceSavesOnceHoweverOftenThePageOpened() {
+		AudioSettings audio = SettingsScene.OpenPage(m => SettingsScene.AudioPage(m, Host.Mixer("Mixer")));
+		for (int i = 0; i < 2; i++) {
+			SettingsScene.Click("Back");
+			SettingsScene.Click("OpenAudioPage");
+		}
+		Host.Seconds(0.2f);
+		MenuAudioManager sounds = Object.FindObjectOfType<MenuAudioManager>();
+		sounds.menuClick = Host.Clip("Click", 1f);
+		Host.Click(audio.applyButton);
+		Assert.Single(sounds.GetComponents<AudioSource>(), s => s.isPlaying);
 	}
 
 	[Fact]
@@ -117,6 +132,21 @@ public class SettingsTests : GameTest {
 		Assert.Same(level.withAntiAliasing, level.camera.profile);
 		Assert.False(level.hideableElement.activeSelf);
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job12_EachNewSceneTakesTheAntiAliasingSavedLast_OnFromTheFirstRun() {
+		SettingsScene.Level level = null;
+		Host.SetScenes("Level");
+		Host.Scene("Level", () => level = SettingsScene.NewLevel());
+		Host.Start();
+		Host.Frames(1);
+		Assert.Same(level.withAntiAliasing, level.camera.profile);
+		PlayerPrefs.SetInt("antialiasing", 0);
+		Host.Start();
+		Host.Frames(1);
+		Assert.NotNull(PersistentSettings.instance);
+		Assert.Same(level.withoutAntiAliasing, level.camera.profile);
 	}
 
 	[Fact]
