@@ -136,15 +136,10 @@ public class SettingsTests : GameTest {
 
 	[Fact]
 	public void Job12_EachNewSceneTakesTheAntiAliasingSavedLast_OnFromTheFirstRun() {
-		SettingsScene.Level level = null;
-		Host.SetScenes("Level");
-		Host.Scene("Level", () => level = SettingsScene.NewLevel());
-		Host.Start();
-		Host.Frames(1);
+		SettingsScene.Level level = SettingsScene.StartLevel();
 		Assert.Same(level.withAntiAliasing, level.camera.profile);
 		PlayerPrefs.SetInt("antialiasing", 0);
-		Host.Start();
-		Host.Frames(1);
+		level = SettingsScene.StartLevel();
 		Assert.NotNull(PersistentSettings.instance);
 		Assert.Same(level.withoutAntiAliasing, level.camera.profile);
 	}
