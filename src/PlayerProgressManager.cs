@@ -226,10 +226,13 @@ public class PlayerProgressManager : MonoBehaviour {
             ResetPlayerProgress();
         } else {
             // Progress is a bool array written by BinaryFormatter into a string; an array saved
-            // with a different level count keeps its old length.
+            // with fewer levels grows to the level count, the added levels locked.
             BinaryFormatter bf = new BinaryFormatter();
             string stringData = PlayerPrefs.GetString(progressKey);
             levelsUnlocked = ExtensionMethods.DeserializeFromString<bool[]>(bf, stringData);
+            if (levelsUnlocked.Length < totalLevelCount) {
+                Array.Resize(ref levelsUnlocked, totalLevelCount);
+            }
 
             bonusLevelsUnlocked = PlayerPrefs.GetInt(bonusLevelsUnlockedKey, 0);
         }
@@ -279,8 +282,7 @@ public class PlayerProgressManager : MonoBehaviour {
         } catch(Exception ex) {
             Debug.LogError("PlayerProgressManager.cs - Attempted to check if level id " + levelNumber + " was unlocked, but failed.\n"
                 + "levelsUnlocked size: " + levelsUnlocked.Length + "\n" + ex);
-            // An out-of-range index is treated as unlocked, so a short saved array does not lock
-            // levels that were added later.
+            // An out-of-range index is treated as unlocked.
             return true;
         }
     }

@@ -118,9 +118,9 @@ public class ScoreList : MonoBehaviour {
             minutes++;
         }
         string deci = "";
-        // Pads to two digits before the point, for example 5.5 becomes "05.50". A remainder of
-        // 9.996 rounds to "10.00" and becomes "010.00".
-        if (seconds < 10) deci = "0" + seconds.ToString("F2");
+        // Pads to two digits before the point, for example 5.5 becomes "05.50". The printed
+        // value is checked, so a remainder of 9.996 rounds to "10.00" with no pad.
+        if (seconds.ToString("F2").Length < 5) deci = "0" + seconds.ToString("F2");
         else deci = seconds.ToString("F2");
         string niceTime = minutes + ":" + deci;
         return niceTime;
@@ -130,6 +130,8 @@ public class ScoreList : MonoBehaviour {
     /// "46" kept, and the result "1:23.46".
     /// </summary>
     public static string ToMinuteSecondsFromSecondsTimeSpan(double time) {
+        // Rounded first, so a fraction of 0.995 or more carries into the seconds.
+        time = System.Math.Round(time, 2);
         System.TimeSpan ts = System.TimeSpan.FromSeconds(time);
         string seconds = ts.Seconds.ToString("D2");
         // Remove first two zeroes from decimal and format it with 2 decimal points

@@ -41,11 +41,10 @@ public class ScoreScreenParticleColorizer : MonoBehaviour {
     public void SetParticleColor(MedalAwarder.Medal medal) {
         // Choose the right color
         switch (medal) {
-            // No medal and Complete reuse the silver colour. noMedalParticleColor is not read
-            // anywhere in this class.
+            // No medal and Complete (slower than bronze) both take the no-medal colour.
             case MedalAwarder.Medal.None:
             case MedalAwarder.Medal.Complete:
-                SetParticles(silverMedalParticleColor);
+                SetParticles(noMedalParticleColor);
                 break;
             case MedalAwarder.Medal.Bronze:
                 SetParticles(bronzeMedalParticleColor);

@@ -69,8 +69,8 @@ public class SpeedrunLevelOrderGenerator : MonoBehaviour
     private void OnDestroy() {
         UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnLevelFinishedLoading;
         // An unfinished run is reported as a failure when the object goes away, including quitting
-        // mid-run.
-        if (!speedrunFinished) {
+        // mid-run; a generator whose run never began reports nothing.
+        if (!speedrunFinished && levelOrder != null) {
             TrackDeaths();
             SpeedrunFailureAnalytics();
         }
@@ -210,15 +210,14 @@ public class SpeedrunLevelOrderGenerator : MonoBehaviour
             // A null name signals the run is over to the caller.
             levelName = null; // Run is over
         }
-        
-        // Adds the deaths from the level being left, looked up from the current scene's
-        // GameInstantiator.
-        TrackDeaths();
 
 
         // Unloadable names are skipped by recursing, which advances the index again; a null end
         // marker is returned as is.
         if (Application.CanStreamedLevelBeLoaded(levelName) || levelName == null) {
+            // Adds the deaths from the level being left, looked up from the current scene's
+            // GameInstantiator, once however many names were skipped.
+            TrackDeaths();
             return levelName;
         } else {
             Debug.LogError("SpeedrunLevelOrderGenerator.cs - Level can't be loaded: " + levelName + ". Skipping...");
@@ -306,8 +305,7 @@ public class SpeedrunLevelOrderGenerator : MonoBehaviour
         string eventName =  "Speedrun Failure " + runType.ToString();
         Dictionary<string, object> eventProps = new Dictionary<string, object>();
         eventProps.Add("SpeedrunTime", currentTime);
-        // Reads the level at the current index; this expects a run to have started and the index
-        // to be inside the order.
+        // Reads the level at the current index; OnDestroy calls this only once a run has started.
         eventProps.Add("LevelOfQuit", levelOrder[currentLevelIndex]);
         eventProps.Add("Deaths", speedrunDeaths);
         eventProps.Add("DeathsLastLevel", DeathsLastLevel());

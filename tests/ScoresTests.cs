@@ -61,6 +61,15 @@ public class ScoresTests : GameTest {
 	}
 
 	[Fact]
+	public void Job31_ARunSlowerThanBronzeShowsTheWinEffectsInTheNoMedalColour() {
+		PlayLevelToScoreScreen(70f);
+
+		Assert.Equal("None", ScoresScene.Sprite("PlayerBestTimeMedal"));
+		Assert.Equal(Color.red, GameObject.Find("particleMain").GetComponent<ParticleSystem>().main.startColor.color);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void Job32_BestTimeDisplaysShowTheBestTimeMedalAndMedalTimes() {
 		SQLInterface.AddHighScoreTime("Bo", level, 55f);
 		SQLInterface.AddHighScoreTime("Ana", level, 40.5f);
@@ -281,6 +290,21 @@ public class ScoresTests : GameTest {
 		Assert.Equal(Enumerable.Range(0, 40).Select(i => i < storyLevelsDone || i >= 20 && i < 20 + bonusUnlocked), progress.GetUnlockedLevels());
 		Assert.Equal(levelSelect, Preferences.GetBool(Preferences.Preference.levelSelectUnlocked));
 		Assert.Equal(speedrun, Preferences.GetBool(Preferences.Preference.speedRunUnlocked));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ProgressSavedWithFewerLevelsLoadsAndRecordsTheAddedOnes() {
+		// Eight story levels done, saved when the game had only those eight.
+		PlayerPrefs.SetString("Player Data", ExtensionMethods.SerializeToString(new BinaryFormatter(), Enumerable.Repeat(true, 8).ToArray()));
+		ScoresScene.SetScenes();
+		ScoresScene.ProgressMenu();
+		Host.Start();
+		Host.Frames(1);
+		PlayerProgressManager.Instance.UpdateLevelProgress(LevelNames.GetBonusLevelName(19));
+
+		Assert.Equal(Enumerable.Range(0, 40).Select(i => i < 8 || i >= 20 && i < 28 || i == 39), PlayerProgressManager.Instance.GetUnlockedLevels());
+		Assert.Equal(8, PlayerPrefs.GetInt("bonusLevelsUnlocked"));
 		Assert.Empty(Host.Errors);
 	}
 
