@@ -54,12 +54,12 @@ public class AudioManagerBase : MonoBehaviour {
 			source.clip = clip;
 			source.loop = false;
 			source.volume = volume;
-			source.PlayOneShot(clip, volume);
+			source.PlayOneShot(clip, 1f);
 		}
 	}
 
 	/// <summary>
-	/// PlayScheduled takes an absolute time on the audio DSP clock, not a delay counted from now.
+	/// PlayScheduled takes an absolute time on the audio DSP clock, so the delay is added to the clock's present time.
 	/// </summary>
 	protected void PlayDelayedAudio(AudioClip clip, float volume, float delay) {
 		AudioSource source = GetUnusedAudioSource();
@@ -67,8 +67,7 @@ public class AudioManagerBase : MonoBehaviour {
 			source.clip = clip;
 			source.loop = false;
 			source.volume = volume;
-			// This should be in the past..
-			source.PlayScheduled(delay);
+			source.PlayScheduled(UnityEngine.AudioSettings.dspTime + delay);
 		}
 	}
 }

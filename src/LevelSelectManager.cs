@@ -253,9 +253,8 @@ public class LevelSelectManager : MonoBehaviour
 			arrows[0].gameObject.SetActive(true);
 		}
 
-		// The next arrow hides only at index 4, whatever the array length, which assumes five
-		// groups per set.
-		if (currentLevelGroup == 4)
+		// The next arrow hides on the last group of the set shown.
+		if (currentLevelGroup == (storyGroupActive ? storyLevelGroup : bonusLevelGroup).Length - 1)
 		{
 			arrows[1].gameObject.SetActive(false);
 		}

@@ -20,6 +20,11 @@ public class MenuLevelSelector : MonoBehaviour {
 	/// level starts the demo so both agree on the name.
 	/// </summary>
 	public void BeginDemo() {
+		// A press while a load is running opens nothing, so it spawns no timer either.
+		if(LoadingManager.instance.isLoading) {
+			return;
+		}
+
 		// This string must match a level name that LoadingManager can load by name, the same one
 		// Load1aTutorial uses.
 		string demoStartLevel = "Level 1a - Tutorial";
@@ -55,10 +60,14 @@ public class MenuLevelSelector : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unlike the string overload, this one has no isLoading check, so calling it while a load is
-	/// running still spawns an override and requests a load.
+	/// Like the string overload, a call while a load is running returns before spawning an
+	/// override or requesting a load.
 	/// </summary>
 	private void OpenLevel(int levelName, GameInstantiator.GameMode levelGameMode) {
+		if(LoadingManager.instance.isLoading) {
+			return;
+		}
+
 		if(levelGameMode != GameInstantiator.GameMode.Ignore) {
 			GameObject gameModeOverrideObject = Instantiate(gameModeOverride);
 			gameModeOverrideObject.GetComponent<GameModeOverride>().GameMode = levelGameMode;

@@ -337,9 +337,10 @@ public class MenuScreenManager : MonoBehaviour {
 		GoBack(false);
 	}
 
-	// Discard changes not confirmed, so close the popup and leave things as they are
+	// Discard changes not confirmed, so close the popup and leave things as they are; the settings
+	// stay the discard target, so going back again prompts again
 	public void CancelDiscardChanges() {
-		CloseDiscardChangesPopup();
+		ClosePopup(discardChangesPopup);
 	}
 
 	void TransitionInImageHolder() {

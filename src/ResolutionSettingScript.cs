@@ -172,11 +172,9 @@ public class ResolutionSettingScript : SettingsBase
     {
         if (currentResTextObject != null)
         {
-            int width = Screen.width;
-            int height = Screen.height;
-            // Shows the window size in Screen.width and Screen.height, which can differ from the
-            // monitor's currentResolution.
-            currentResTextObject.text = "" + width + " x " + height + " @ " + Screen.currentResolution.refreshRate;
+            // Shows the applied resolution, as Screen.width and Screen.height change only at the
+            // end of the frame that sets it.
+            currentResTextObject.text = "" + currentResolution.width + " x " + currentResolution.height + " @ " + currentResolution.refreshRate;
         }
         else
         {
@@ -186,9 +184,8 @@ public class ResolutionSettingScript : SettingsBase
     }
 
     /// <summary>
-    /// Finds the entry in Screen.resolutions matching the window size and the monitor's refresh
-    /// rate. It falls back to index 0 when there is no match, and sets selectedResIndex as a side
-    /// effect.
+    /// Finds the entry in Screen.resolutions matching currentResolution. It falls back to index 0
+    /// when there is no match, and sets selectedResIndex as a side effect.
     /// </summary>
     private int FindCurrentResIndex()
     {
@@ -198,9 +195,9 @@ public class ResolutionSettingScript : SettingsBase
 
         for (currentResIndex = 0; currentResIndex < Screen.resolutions.Length; currentResIndex++)
         {
-            if (Screen.resolutions[currentResIndex].width == Screen.width && Screen.resolutions[currentResIndex].height == Screen.height)
+            if (Screen.resolutions[currentResIndex].width == currentResolution.width && Screen.resolutions[currentResIndex].height == currentResolution.height)
             {
-                if(Screen.resolutions[currentResIndex].refreshRate == Screen.currentResolution.refreshRate)
+                if(Screen.resolutions[currentResIndex].refreshRate == currentResolution.refreshRate)
                 {
                     foundSelectedResIndex = true;
                     break;
@@ -522,8 +519,7 @@ public class ResolutionSettingScript : SettingsBase
 
     private void ResetResolutionToDefault()
     {
-        // currentResolution is swapped temporarily, but FindCurrentResIndex matches against
-        // Screen.width and Screen.height, not this field.
+        // currentResolution is swapped temporarily, so FindCurrentResIndex finds the default's index.
         var temp = currentResolution;
         currentResolution = defaultResolution;
         selectedResIndex = FindCurrentResIndex();
@@ -567,9 +563,9 @@ public class ResolutionSettingScript : SettingsBase
         // game.
         if (Pause.paused)
         {
-            // FindGameObjectWithTag returns null when nothing has the Crosshair tag, and the
-            // GetComponent call would then throw before the null check.
-            Crosshair crosshair = GameObject.FindGameObjectWithTag("Crosshair").GetComponent<Crosshair>();
+            // FindGameObjectWithTag returns null when nothing has the Crosshair tag.
+            GameObject crosshairObject = GameObject.FindGameObjectWithTag("Crosshair");
+            Crosshair crosshair = crosshairObject != null ? crosshairObject.GetComponent<Crosshair>() : null;
             if (crosshair != null)
             {
                 crosshair.UpdateCrosshairPosition();

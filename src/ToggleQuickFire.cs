@@ -25,6 +25,7 @@ public class ToggleQuickFire : MonoBehaviour
         if (preferences == null)
         {
             preferences = Instantiate(Resources.Load("Prefabs/PreferencesManager")) as GameObject;
+            preferences.name = "PreferencesManager";
         }
     }
 }

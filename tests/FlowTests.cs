@@ -74,13 +74,16 @@ public class FlowTests : GameTest {
 		Assert.Empty(Host.Errors);
 	}
 
-	[Fact]
-	public void Job06_APressDuringALoadSpawnsNoSecondOverride() {
+	[Theory]
+	[InlineData("LoadBonusLevel1", "LoadTimeTrialLevel", "Level B1 - Smooth Running")]
+	[InlineData("LoadSavedGameLevel", "LoadSavedGameLevel", "Level 1c - Wall Running")]
+	public void Job06_APressDuringALoadSpawnsNoSecondOverride(string first, string second, string level) {
+		PlayerPrefs.SetInt("SavedGameLevelId", 3);
 		MenuLevelSelector menu = FlowScene.Menu();
-		menu.LoadBonusLevel1();
-		menu.LoadTimeTrialLevel();
+		FlowScene.Press(menu, first);
+		FlowScene.Press(menu, second);
 		Assert.Single(Object.FindObjectsOfType<GameModeOverride>());
-		Assert.True(FlowScene.Reach(LevelNames.GetBonusLevelName(0)));
+		Assert.True(FlowScene.Reach(level));
 	}
 
 	// 7. Demo

@@ -125,6 +125,17 @@ public class MenuTests : GameTest {
 	}
 
 	[Fact]
+	public void Job04_BackAfterTheDiscardPromptWasCancelledPromptsAgain() {
+		var menu = AudioChanged();
+		Host.Tap(KeyCode.Escape);
+		menu.manager.CancelDiscardChanges();
+		Assert.False(menu.discardPopup.activeSelf);
+		Host.Tap(KeyCode.Escape);
+		Assert.True(menu.discardPopup.activeSelf);
+		Assert.True(menu.audioPage.activeSelf);
+	}
+
+	[Fact]
 	public void Job04_ControllerGoesBackToTheButtonThatOpenedTheScreen() {
 		var menu = MenuScene.Start();
 		Press(InputControlType.LeftStickDown);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using InControl;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -102,6 +103,18 @@ public class SettingsTests : GameTest {
 		Assert.Equal(-30f, PlayerPrefs.GetFloat("SfxVolume"));
 	}
 
+	[Fact]
+	public void ADelayedMenuSoundStartsAfterItsDelay() {
+		MenuAudioManager sounds = SettingsScene.Add<MenuAudioManager>("MenuAudioManager");
+		Host.Seconds(2f);
+		typeof(AudioManagerBase).GetMethod("PlayDelayedAudio", BindingFlags.NonPublic | BindingFlags.Instance)
+			.Invoke(sounds, new object[] { Host.Clip("Click", 0.5f), 1f, 1f });
+		Host.Seconds(0.8f);
+		Assert.Single(sounds.GetComponents<AudioSource>(), s => s.isPlaying);
+		Host.Seconds(1f);
+		Assert.DoesNotContain(sounds.GetComponents<AudioSource>(), s => s.isPlaying);
+	}
+
 	// Job 12
 	[Fact]
 	public void Job12_VideoSettingsAreAppliedSavedAndReachTheNextScene() {
@@ -145,7 +158,7 @@ public class SettingsTests : GameTest {
 	}
 
 	[Fact]
-	public void VideoSettingsSavedAreAppliedWhenThePageStarts() {
+	public void VideoSettingsSavedAreAppliedWhenThePageStartsAndResetSelectsTheDefaultResolution() {
 		PlayerPrefs.SetInt("resWidth", 1280);
 		PlayerPrefs.SetInt("resHeight", 720);
 		PlayerPrefs.SetInt("fullScreen", 0);
@@ -160,6 +173,11 @@ public class SettingsTests : GameTest {
 		Assert.False(video.antiAliasingToggle.isOn);
 		Assert.False(video.playerPostProfile.antialiasing.enabled);
 		Assert.False(video.ChangesMade());
+
+		video.ResetToDefault();
+		Assert.Equal("1920 x 1080 @ 60", video.currentResTextObject.text);
+		Host.Click(video.applyButton);
+		Assert.Equal(1920, Screen.width);
 	}
 
 	[Fact]
