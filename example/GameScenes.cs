@@ -393,6 +393,7 @@ public static class GameScenes {
 		shooting.cameraObject = cameraObject.AddComponent<Camera>();
 		MouseLook look = cameraObject.AddComponent<MouseLook>();
 		CameraHeadBob bob = cameraObject.AddComponent<CameraHeadBob>();
+		bob.midpoint = 0.8f;
 		cameraObject.AddComponent<CameraFilterPack_AAA_SuperHexagon>();
 		cameraObject.AddComponent<CameraFilterPack_FX_EarthQuake>();
 		cameraObject.AddComponent<CameraFilterPack_Distortion_FishEye>();

@@ -46,5 +46,7 @@ public class CameraHeadBob : MonoBehaviour
         {
             cameraPos.y = midpoint;
         }
+
+        transform.localPosition = cameraPos;
     }
 }

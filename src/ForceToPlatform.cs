@@ -61,7 +61,7 @@ public class ForceToPlatform : MonoBehaviour
             !playerMovement.onSpeedy && !playerMovement.onBouncy && !playerMovement.onSticky;
         
 
-        bool newPlatform    = platform != previousPlatform;
+        bool newPlatform    = platform.gameObject != previousPlatform;
         // Stays false until the player has touched at least one platform.
         bool firstPlatform  = previousPlatform != null;
 

@@ -35,7 +35,8 @@ public class HideGun : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        HidePlayerGun();
+        if (other.tag == "Player")
+            HidePlayerGun();
     }
 
     private void HidePlayerGun()

@@ -148,8 +148,8 @@ public class PlayerShooting : MonoBehaviour
         // runs.
         InitialiseGlow();
 
-        //find projectile manager
-        projectileManager = gun.GetComponentInChildren<ProjectileManager>();
+        //find projectile manager, also when the gun starts inactive and ActivateGun shows it later
+        projectileManager = gun.GetComponentInChildren<ProjectileManager>(true);
         // GunGlow is looked up on this object, not on the gun; the Select methods call it without
         // a null check.
         gunGlow = GetComponent<GunGlow>();
@@ -428,6 +428,9 @@ public class PlayerShooting : MonoBehaviour
 
         //Trigger decay into no power up animation state
         anim.SetTrigger("RemovePower");
+
+        // Mode is set to clear so the Select call of the next pick-up is not skipped.
+        currentFiringMode = firingMode.clear;
 
         //Deactivate particles
         DeactivateGunParticles();

@@ -169,9 +169,13 @@ public class SlopeAdjustment : MonoBehaviour
     {
         //Calculate the local normal slope, which one we should take and what force to apply.
         float slope = CalculateSlope(collision);
-        // Updated only on first contact with each collider, so a slope change on the same surface
-        // keeps the old force.
         forceValue = CalculateForceValue(slope);
 
+    }
+
+    // Every physics step of contact, so the force follows the slope as it changes under the player.
+    private void OnCollisionStay(Collision collision)
+    {
+        OnCollisionEnter(collision);
     }
 }

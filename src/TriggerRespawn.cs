@@ -234,9 +234,12 @@ public class TriggerRespawn : MonoBehaviour
 
         if (respawning) {
             Debug.Log("TriggerRespawn.cs - Cancelling current respawn because new respawn wants to restart the level.");
-            // A checkpoint respawn is cancelled partway through so the restart can take over; the
-            // flags are cleared by hand because Respawn() would otherwise exit at its guard.
-            StopCoroutine(respawnCoroutine);
+            // A checkpoint respawn is cancelled partway through so the restart can take over, on
+            // whichever trigger runs it; the flags are cleared by hand because Respawn() would
+            // otherwise exit at its guard.
+            foreach (TriggerRespawn trigger in FindObjectsOfType<TriggerRespawn>()) {
+                if (trigger.respawnCoroutine != null) trigger.StopCoroutine(trigger.respawnCoroutine);
+            }
             respawning = false;
             respawnResetsLevel = false;
             TriggerRespawn.respawner = null;

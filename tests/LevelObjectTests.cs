@@ -76,6 +76,60 @@ public class LevelObjectTests : GameTest {
 		Assert.Equal(type.ToString(), S.Player.GetComponentInChildren<FilterController>().powerString);
 	}
 
+	// 23. The gun's zones and pickups: only the player sets them off, and each leaves the gun ready for the next.
+
+	[Fact]
+	public void Job23_HideGunWaitsForThePlayer_AnotherColliderLeavesTheGunShown() {
+		GameObject hide = null, crate = null;
+		S.Load(() => {
+			hide = S.Zone<HideGun>("HideGun", 2f);
+			crate = GameScenes.Make("Crate", null, new Vector3(20f, 1f, 2f));
+			crate.AddComponent<BoxCollider>();
+		});
+		Host.TriggerEnter(hide, crate.GetComponent<Collider>());
+		Assert.True(S.Shooting.gun.activeSelf);
+
+		S.Enter(hide);
+		Assert.False(S.Shooting.gun.activeSelf);
+	}
+
+	[Fact]
+	public void Job23_APowerPickedUpAgainAfterRemovePowersIsSelectedAgain() {
+		PowerupPickup first = null, again = null;
+		GameObject remove = null;
+		S.Load(() => {
+			first = S.Pickup(PowerupPickup.PowerUpType.Speedy, 4f);
+			remove = S.Zone<RemovePowers>("RemovePowers", 6f);
+			again = S.Pickup(PowerupPickup.PowerUpType.Speedy, 8f);
+		});
+		S.Enter(first.gameObject);
+		S.Enter(remove);
+		Assert.False(S.Shooting.blueGlow.activeSelf);
+
+		S.Enter(again.gameObject);
+		S.Idle(0.1f);
+		Assert.Equal(PlayerShooting.firingMode.Speedy, S.Shooting.GetCurrentFiringMode());
+		Assert.True(S.Shooting.blueGlow.activeSelf);
+	}
+
+	[Fact]
+	public void Job23_AGunThatStartsHiddenIsShownByItsPickUpAndFires() {
+		GameObject pickUp = null;
+		S.Load(() => {
+			Object.FindObjectOfType<PlayerShooting>().gun.SetActive(false);
+			pickUp = S.Zone<GunPickUp>("GunPickUp", 6f);
+		});
+		S.Shooting.EnablePower("Speedy");
+
+		S.Enter(pickUp);
+		Host.Tap(KeyCode.Mouse0);
+		S.Idle(0.1f);
+
+		Assert.True(S.Shooting.gun.activeSelf);
+		Assert.Single(Object.FindObjectsOfType<PlayerProjectile>());
+		Assert.Empty(Host.Errors);
+	}
+
 	[Fact]
 	public void Job24_SwitchMovesItsPlatformAndShowsItsProjection_TriggerSwitchSendsItBack() {
 		MovingPlatform platform = null;

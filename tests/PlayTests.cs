@@ -66,6 +66,38 @@ public class PlayTests : GameTest {
 		Assert.Equal(PlayScene.Movement.speedyMaxSpeed - 2.2f, PlayScene.Movement.currentMaxSpeed, 1);
 	}
 
+	[Fact]
+	public void Job16_Walking_BobsTheCameraAndStandingStillSettlesIt() {
+		PlayScene.Start();
+		Transform camera = PlayScene.Player.GetComponentInChildren<Camera>().transform;
+		float rest = camera.localPosition.y;
+
+		Host.Key(KeyCode.W, true);
+		Assert.True(Host.Until(() => camera.localPosition.y > rest + 0.5f, 1f));
+		Host.Key(KeyCode.W, false);
+		Host.Frames(2);
+
+		Assert.Equal(rest, camera.localPosition.y);
+	}
+
+	// A hill's collider reports a steep part under the player after a flat one: the downhill force follows it.
+	[Fact]
+	public void Job16_SlopeForce_FollowsTheSlopeUnderfootWhileOnTheSameHill() {
+		GameObject hill = null;
+		PlayScene.Start(() => {
+			hill = GameScenes.Make("Hill", null, new Vector3(20f, -0.5f, 0f));
+			hill.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+		});
+		PlayScene.Player.AddComponent<SlopeAdjustment>();
+		PlayScene.Player.transform.position = new Vector3(20f, 1f, 0f);
+
+		Host.CollisionEnter(PlayScene.Player, hill, Vector3.up);
+		Host.CollisionStay(PlayScene.Player, hill, new Vector3(0f, 0.7f, 0.71f));
+		Host.Frames(10);
+
+		Assert.True(PlayScene.Body.velocity.y < -10f);
+	}
+
 	// 17. Jump
 
 	[Fact]
@@ -98,6 +130,33 @@ public class PlayTests : GameTest {
 		Host.Tap(KeyCode.Space);
 
 		Assert.Equal(jumps, PlayScene.Body.velocity.y - before > 5f);
+	}
+
+	// In the air, a platform's reach pulls the player in, unless the player jumped from that platform.
+	[Theory]
+	[InlineData(false, true)]
+	[InlineData(true, false)]
+	public void Job17_InTheAir_APlatformPullsThePlayerUnlessItJumpedFromIt(bool jumpedFromIt, bool pulled) {
+		PlatformProperties from = null, other = null;
+		PlayScene.Start(() => {
+			from = PlayScene.Platform("Floor", new Vector3(20f, -0.5f, 0f), new Vector3(10f, 1f, 10f));
+			other = PlayScene.Platform("Ledge", new Vector3(20f, 3f, 0f), Vector3.one);
+		});
+		GameObject reach = GameScenes.Make("PlatformReach", PlayScene.Player.transform);
+		reach.AddComponent<ForceToPlatform>();
+		PlayScene.Teleport(new Vector3(20f, 1f, 0f));
+		Host.TriggerStay(reach, from.GetComponent<Collider>());
+
+		Host.Tap(KeyCode.Space);
+		PlayScene.Run(0.2f);
+		PlayScene.Player.transform.position += new Vector3(3f, 0f, 0f);
+		Collider passed = (jumpedFromIt ? from : other).GetComponent<Collider>();
+		for (int i = 0; i < 10; i++) {
+			Host.TriggerStay(reach, passed);
+			Host.Frames(1);
+		}
+
+		Assert.Equal(pulled, PlayScene.Body.velocity.x < -0.5f);
 	}
 
 	/// <summary>The player, in the air beside a sticky wall, touches it.</summary>
@@ -352,6 +411,25 @@ public class PlayTests : GameTest {
 		Assert.Equal(GameScenes.StartPosition, Checkpoint.GetActivePos());
 		Assert.Equal(1, TriggerRespawn.numRestarts);
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Job21_RestartWhileAnotherKillVolumeRespawns_RebuildsThePlayerOnceAtTheStart() {
+		GameObject pit = null;
+		PlayScene.Start(() => {
+			pit = GameScenes.Make("Pit", null, new Vector3(20f, -10f, 0f));
+			GameScenes.Trigger(pit, new Vector3(10f, 2f, 10f));
+			pit.AddComponent<TriggerRespawn>().playerPrefab = GameScenes.PlayerPrefab;
+		});
+		PlayScene.Teleport(new Vector3(0f, 1f, 15f));
+
+		Host.TriggerEnter(pit, PlayScene.Player.GetComponent<Collider>());
+		Host.Frames(2);
+		Host.Tap(KeyCode.Backspace);
+		PlayScene.Run(3f);
+
+		Assert.Equal(1, Object.FindObjectOfType<GameInstantiator>().Deaths);
+		Assert.Equal(GameScenes.StartPosition, PlayScene.Player.transform.position);
 	}
 
 	[Fact]

@@ -168,16 +168,16 @@ namespace UnityEngine {
 			return components.Where(c => !c.destroyed).OfType<T>().ToArray();
 		}
 
-		public T GetComponentInChildren<T>() {
-			return (T)(object)GetComponentInChildren(typeof(T));
+		public T GetComponentInChildren<T>(bool includeInactive = false) {
+			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		}
 
-		public Component GetComponentInChildren(Type type) {
-			if (!ActiveInTree) return null;
+		public Component GetComponentInChildren(Type type, bool includeInactive = false) {
+			if (!includeInactive && !ActiveInTree) return null;
 			Component c = GetComponent(type);
 			if (c != null) return c;
 			foreach (Transform child in transform) {
-				c = child.gameObject.GetComponentInChildren(type);
+				c = child.gameObject.GetComponentInChildren(type, includeInactive);
 				if (c != null) return c;
 			}
 			return null;
