@@ -18,6 +18,7 @@ public class GunSway : MonoBehaviour
     [Header("Bob")]
     private float horizontalTimer;
     public float horizontalMidpoint;
+    private float verticalTimer;
 
     public float verticalBobAmount;
     public float verticalMidpoint;
@@ -88,10 +89,9 @@ public class GunSway : MonoBehaviour
 
     private void Update()
     {
-        // Both calls share horizontalTimer and horizontalMidpoint, so the x and y bobs stay in
-        // phase and use the same midpoint; the vertical fields are not passed in.
+        // Each axis has its own timer, amount and midpoint; both run at the horizontal bobbing speed.
         Bob(ref horizontalTimer, horizontalBobbingSpeed, horizontalBobbingAmount, horizontalMidpoint, true);
-        Bob(ref horizontalTimer, horizontalBobbingSpeed, horizontalBobbingAmount, horizontalMidpoint, false);
+        Bob(ref verticalTimer, horizontalBobbingSpeed, verticalBobAmount, verticalMidpoint, false);
 
         Sway();
     }

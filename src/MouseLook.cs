@@ -170,9 +170,8 @@ public class MouseLook : MonoBehaviour
                             Mathf.LerpAngle(currentZRotation, currentZRotation - zTiltRotation, p));
                         transform.localRotation = Quaternion.Euler(newRotation);
 
-                        // p never goes above 1, so this test passes only when lerpTime is 1 or
-                        // less. With the default 0.2 it passes at p 0.2, which is 0.04 seconds in.
-                        if (p >= lerpTime)
+                        // The tilt is complete once p reaches 1, lerpTime seconds in.
+                        if (p >= 1f)
                         {
                             currentRightTiltLerpTimer = 0f;
                             hasTilted = true;
@@ -197,7 +196,7 @@ public class MouseLook : MonoBehaviour
                             Mathf.LerpAngle(currentZRotation, currentZRotation + zTiltRotation, p));
                         transform.localRotation = Quaternion.Euler(newRotation);
 
-                        if (p >= lerpTime)
+                        if (p >= 1f)
                         {
                             currentLeftTiltLerpTimer = 0f;
                             hasTilted = true;
@@ -210,8 +209,8 @@ public class MouseLook : MonoBehaviour
             }
             else
             {
-                // Timers reset on every frame in which either side's flag is false.
-                if (!leftTiltLerp || !rightTiltLerp)
+                // Timers reset on every frame while neither side has finished its tilt.
+                if (!leftTiltLerp && !rightTiltLerp)
                 {
                     currentUnTiltLerpTimer = 0;
                     currentRightTiltLerpTimer = 0;
@@ -233,7 +232,7 @@ public class MouseLook : MonoBehaviour
                 transform.localRotation =
                     Quaternion.Euler(newRotation);
 
-                if (p >= lerpTime)
+                if (p >= 1f)
                     OffWall();
 
                 // Writes pitch again and keeps the current roll, which drops any yaw on this local

@@ -170,7 +170,7 @@ public class PlayerInput : MonoBehaviour
 			if (pause != null)
 			{
 				// True only when this press unpauses, so the next unpaused frame ignores jump.
-				currentlyResuming = !Pause.paused;
+				currentlyResuming = Pause.paused;
 				pause.TogglePause();
 			}
 		}

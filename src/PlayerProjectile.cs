@@ -58,7 +58,7 @@ public class PlayerProjectile : MonoBehaviour
         if (gameObject.activeSelf && !setToDestoy && !beingDestroyed)
         {
             setToDestoy = true;
-           StartCoroutine(DestroyAfterTime());
+           StartCoroutine("DestroyAfterTime");
         }
         
 
@@ -94,12 +94,11 @@ public class PlayerProjectile : MonoBehaviour
         {
             StopCoroutine(ProjectileRotation);
         }
-        // The lifetime coroutine is not stopped here, so a projectile re-enabled quickly may hit
-        // an earlier timer.
+        // The lifetime coroutine was started by name, so it is stopped by name.
         CancelInvoke();
         beingDestroyed = true;
         setToDestoy = false;
-        CancelInvoke("DestroyAfterTime");
+        StopCoroutine("DestroyAfterTime");
         // The mesh is hidden at once while the child particles keep playing for
         // collisionParticlePlayTime.
         GetComponent<MeshRenderer>().enabled = false;
@@ -180,6 +179,7 @@ public class PlayerProjectile : MonoBehaviour
     /// <param name="collision"></param>
     void OnTriggerEnter(Collider collision)
     {
+        if (beingDestroyed) return;
         // Hitting a trigger on a non-modifiable object does nothing, but any solid collision ends
         // the projectile.
         if (collision.gameObject.tag == "Modifiable" || collision.gameObject.tag == "ModifiableWall")
@@ -191,6 +191,7 @@ public class PlayerProjectile : MonoBehaviour
 
     void OnCollisionEnter(Collision col)
     {
+        if (beingDestroyed) return;
         if (col.gameObject.tag == "Modifiable" || col.gameObject.tag == "ModifiableWall")
         {
             SetPlatformProperty(col.gameObject);
