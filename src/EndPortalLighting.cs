@@ -41,9 +41,8 @@ public class EndPortalLighting : MonoBehaviour
 
 	void ChangeLight()
 	{
-		// Ranges from 0 to max minus min, e.g. max 3, min 1 gives 0..2; minBrightness is not added
-		// back.
-		float emission = Mathf.PingPong(Time.time * emissionSpeed, maxBrightness - minBrightness);
+		// Ranges from min to max, e.g. max 3, min 1 gives 1..3.
+		float emission = minBrightness + Mathf.PingPong(Time.time * emissionSpeed, maxBrightness - minBrightness);
 		Color baseCol = Color.white;
 		Color finalCol = baseCol * Mathf.LinearToGammaSpace(emission);
 		circleMat.SetColor("_EmissionColor", finalCol);

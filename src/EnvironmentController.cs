@@ -88,6 +88,10 @@ public class EnvironmentController : MonoBehaviour
 			InitEnvironmentController();
 			
 			InitCurrentColors();
+
+            InitColor(out blackTint, 0, 0, 0, 255);
+
+			whiteTint = Color.white;
 						
 			SwitchToInitialColor();
 
@@ -95,10 +99,6 @@ public class EnvironmentController : MonoBehaviour
 			{
                 ActivateRepeatingGlow();
 			}
-
-            InitColor(out blackTint, 0, 0, 0, 255);
-
-			whiteTint = Color.white;
 
 			skyBoxStartColor = RenderSettings.skybox.GetColor("_Tint");
 		}
@@ -190,6 +190,17 @@ public class EnvironmentController : MonoBehaviour
 			}
 					
 			ActivateGlow(true);
+
+			// Starts again what was stopped above: the repeating glow (which runs the ending in that
+			// mode) or the ending sequence.
+			if (repeatingGlow)
+			{
+				ActivateRepeatingGlow();
+			}
+			else if (endingSequenceActived)
+			{
+				StartCoroutine(StartEndingSequence());
+			}
 		}
 
 		private void OnReload()
@@ -200,6 +211,12 @@ public class EnvironmentController : MonoBehaviour
             allowColorSwitch = false;
 
 			colorsDrained = 0;
+			changingToWhite = false;
+
+			// Drained colours and the glow rate that checkpoints shortened go back to their start.
+			InitCurrentColors();
+			glowInDuration = 0.5f;
+			glowOutDuration = 1f;
 
 		    if (checkpointDrain)
 		    {
@@ -207,7 +224,11 @@ public class EnvironmentController : MonoBehaviour
 		    }
 
             SwitchToInitialColor();
-			
+
+			if (repeatingGlow)
+			{
+				ActivateRepeatingGlow();
+			}
 		}
 	
 		private void UpdateNewCheckpoint()

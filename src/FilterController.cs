@@ -320,9 +320,12 @@ public class FilterController : MonoBehaviour {
 				bloom3Reset = true;
 			}
 			if (ActivateBloom(bluePowerUpColor, AllPowerIntensity, allPowerDuration * allPowerIntervalTime)) {
-				bloom1Rdy = false;
+				// Re-armed for the next all-powers arch.
+				bloom1Rdy = true;
 				bloom2Rdy = false;
 				bloom3Rdy = false;
+				bloom2Reset = false;
+				bloom3Reset = false;
 				collidedAllPower = false;
 			}
 		}
@@ -389,11 +392,12 @@ public class FilterController : MonoBehaviour {
 
 	private void StartUpFilter() {
 		if (SceneManager.GetActiveScene().name == "Tutorial_Level_1") {
-			if (!startUpComplete) {
+			// Runs on after the start-up is complete until this start-up's hexagon has opened to 1.0.
+			if (!startUpComplete || (startUpStarted && superHexagon.enabled)) {
 				superHexagon.enabled = true;
 				// Past radius 0.8 the scene is treated as started, so music plays and hidden
 				// objects show before the hexagon finishes opening at 1.0.
-				if (superHexagon.Radius >= 0.8) {
+				if (!startUpComplete && superHexagon.Radius >= 0.8) {
 
 					if (startBgmAfterStartup && audioManager != null) {
 						audioManager.Play();
@@ -459,7 +463,7 @@ public class FilterController : MonoBehaviour {
 		// Restarts the delay so touchingObstacle clears after _obstacleDelayDuration from this
 		// call. With 0 it clears on the next frame.
 		StopCoroutine("SetTouchingObstacle");
-		StartCoroutine(SetTouchingObstacle());
+		StartCoroutine("SetTouchingObstacle");
 	}
 
 	public void StartObstacleEffect(GameObject wall) {

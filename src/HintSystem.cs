@@ -148,6 +148,8 @@ public class HintSystem : MonoBehaviour {
     {
         if (preferencesManager != null && hintCanvas != null)
         {
+            // Cancels a delayed hide left by an earlier exit, so it cannot hide the hint shown again.
+            StopAllCoroutines();
             hintCanvas.TransitionIn(hintObject.transform);
             hintObject.SetActive(true);
         }     
@@ -157,8 +159,7 @@ public class HintSystem : MonoBehaviour {
 
     private void HideHint()
     {
-        // Each exit starts a new coroutine; re-entering does not cancel a pending one, so an
-        // earlier exit can still hide a hint shown again.
+        // Each exit starts a new coroutine; showing the hint again cancels a pending one.
         StartCoroutine(TransitionAfterDelay(hintObject.transform));
     }
 

@@ -69,7 +69,7 @@ public class MovingPlatform : SwitchableObject
     void Start()
     {
         reverse = false;
-        startPoint = transform.localPosition;
+        startPoint = transform.position;
         allowMovement = false;
 
         // Unsubscribed in OnDestroy so the state manager holds no reference to a destroyed
@@ -102,10 +102,11 @@ public class MovingPlatform : SwitchableObject
         // cleared too.
         allowMovement = false;
         reverse = false;
+        destinationReached = false;
 
         if (resetPosition == true)
         {
-            transform.localPosition = startPoint;
+            transform.position = startPoint;
 
             if (projection != null)
             {
@@ -126,7 +127,7 @@ public class MovingPlatform : SwitchableObject
         if (allowMovement == true || switchActivation == false)
         {
             // With stopAtDestination set, the first arrival at either end freezes the platform
-            // until destinationReached is cleared.
+            // until Reset clears destinationReached.
             if (stopAtDestination == true && destinationReached == true)
             {
                 return;

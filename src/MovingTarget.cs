@@ -7,7 +7,7 @@ public class MovingTarget : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         //If object is a movable object (or a wall), reverse it
-        if (other.gameObject.tag == "MovingObject" || other.gameObject.transform.parent.gameObject.tag == "Obstacle")
+        if (other.gameObject.tag == "MovingObject" || (other.gameObject.transform.parent != null && other.gameObject.transform.parent.gameObject.tag == "Obstacle"))
         {
             if(!stopOnArrival)
             {

@@ -86,6 +86,7 @@ public class PlatformProperties : MonoBehaviour
 	/// </summary>
 	bool reset = true;
     bool shot = false;
+    bool initSpeedy, initBouncy, initSticky;
     PhysicMaterial noBounceMaterial;
 	
 	void Start()
@@ -122,15 +123,19 @@ public class PlatformProperties : MonoBehaviour
     }
 
     /// <summary>
-    /// A full reload ignores the saved state and always resets the moving parent.
+    /// A full reload ignores the saved state, gives the platform back its initial type and always
+    /// resets the moving parent.
     /// </summary>
     void ResetPlatformToInit()
     {
         if (_locked == false)
         {
-            SetClear();
             shot = false;
             reset = true;
+            speedy = initSpeedy;
+            bouncy = initBouncy;
+            sticky = initSticky;
+            SetInitialProperties();
         }
 
         ResetPlatformPulse();
@@ -163,6 +168,9 @@ public class PlatformProperties : MonoBehaviour
             boxCollider = GetComponentInParent<BoxCollider>();//cube platforms
 		}
 
+		initSpeedy = speedy;
+		initBouncy = bouncy;
+		initSticky = sticky;
 		// Runs before _locked is copied, so the initial type is applied even on platforms marked
 		// Locked.
 		SetInitialProperties();
@@ -176,9 +184,11 @@ public class PlatformProperties : MonoBehaviour
 			joinedPlatform.GetComponent<PlatformProperties>().otherControl = true;
         }
 
-		// Starts every platform with no bounce, even a bouncy one. SetBouncy clears this material
-		// later.
-		boxCollider.material = noBounceMaterial;
+		// Starts every platform but a bouncy one with no bounce; SetBouncy has cleared the material.
+		if (bouncy == false)
+		{
+			boxCollider.material = noBounceMaterial;
+		}
 	}
 
 	void OnDestroy()

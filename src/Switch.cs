@@ -145,7 +145,8 @@ public class Switch : MonoBehaviour
 	SwitchPlatformProjection.ProjectionColor GetProjectionColor()
 	{
 		SwitchPlatformProjection.ProjectionColor projectionColor = SwitchPlatformProjection.ProjectionColor.blue;
-		if (redTrigger) projectionColor = SwitchPlatformProjection.ProjectionColor.red;
+		if (blueTrigger) projectionColor = SwitchPlatformProjection.ProjectionColor.blue;
+		else if (redTrigger) projectionColor = SwitchPlatformProjection.ProjectionColor.red;
 		else if (yellowTrigger) projectionColor = SwitchPlatformProjection.ProjectionColor.yellow;
 
 		return projectionColor;
@@ -175,7 +176,7 @@ public class Switch : MonoBehaviour
 		if (activated) return;
 
 		// Only the first slot is checked; later null entries are skipped in the loop.
-		if (attachedObject[0] == null)
+		if (attachedObject.Length == 0 || attachedObject[0] == null)
 		{
 			Debug.LogError("Switch was hit but there was nothing attached to activate");
 			return;

@@ -13,8 +13,8 @@ public class UnkillableObstacleBehaviour : MonoBehaviour
 	void Awake()
 	{
 		anim = GetComponent<Animator>();
-		// Disabled until the player is near; the Reverse flag is set now and kept for when it is
-		// enabled.
+		// Disabled until the player is near. A disabled animator does not keep the Reverse flag, so
+		// PlayAnimation sets it again each time it enables the animator.
 		anim.enabled = false;
 		SetReverse();
 	}
@@ -33,6 +33,7 @@ public class UnkillableObstacleBehaviour : MonoBehaviour
 	void PlayAnimation(bool play)
 	{
 		anim.enabled = play;
+		if (play) SetReverse();
 	}
 
 

@@ -76,13 +76,38 @@ public class LevelObjectTests : GameTest {
 		Assert.Equal(type.ToString(), S.Player.GetComponentInChildren<FilterController>().powerString);
 	}
 
+	// With three blooms set, each all-powers arch passed plays all three to their end.
 	[Fact]
-	public void Job24_SwitchMovesItsPlatformAndShowsItsProjection_TriggerSwitchSendsItBack() {
+	public void Job23_EachAllPowersArchPlaysItsThreeBlooms() {
+		PowerupPickup[] arches = new PowerupPickup[2];
+		S.Load(() => {
+			for (int i = 0; i < 2; i++) {
+				arches[i] = S.Pickup(PowerupPickup.PowerUpType.All, 4f * i + 4f);
+				arches[i].transform.SetParent(GameScenes.Make("Arch").transform);
+				arches[i].transform.parent.tag = "AllPowers";
+			}
+		});
+		FilterController filters = S.Player.GetComponentInChildren<FilterController>();
+		filters.threeAllPowerBloom = true;
+		foreach (PowerupPickup arch in arches) {
+			S.Enter(arch.gameObject);
+			Host.Frames(1);
+			Assert.True(filters.bloom.enabled);
+			Assert.True(GameScenes.Run(() => !filters.collidedAllPower, 2f));
+		}
+	}
+
+	// The platform's ends are world points, also under a parent that stands elsewhere.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Job24_SwitchMovesItsPlatformAndShowsItsProjection_TriggerSwitchSendsItBack(bool underParent) {
 		MovingPlatform platform = null;
 		Switch button = null;
 		GameObject again = null;
 		S.Load(() => {
 			platform = S.MovingPlatform(PlatformStart, PlatformEnd);
+			if (underParent) platform.transform.SetParent(GameScenes.Make("Holder", null, new Vector3(5f, 0f, 0f)).transform);
 			button = S.Switch(5f, platform);
 			again = S.Zone<TriggerSwitch>("TriggerSwitch", 8f, t => t.attachedObjects = new SwitchableObject[] { platform });
 		});
@@ -201,12 +226,14 @@ public class LevelObjectTests : GameTest {
 			block.speed = 5f;
 			target = S.Zone<MovingTarget>("Target", 5f, t => t.stopOnArrival = stopOnArrival);
 		});
+		S.Enter(target);
 		Assert.True(GameScenes.Run(() => block.transform.position.z >= 5f, 2f));
 		Host.TriggerEnter(target, block.GetComponent<Collider>());
 		float z = block.transform.position.z;
 		S.Idle(0.5f);
 		if (stopOnArrival) Assert.Equal(z, block.transform.position.z);
 		else Assert.True(block.transform.position.z < z - 2f);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
@@ -282,6 +309,7 @@ public class LevelObjectTests : GameTest {
 	}
 
 	// What the player used and a checkpoint then saved stays used after a death; the pause menu's Reload brings all back.
+	// The platform stops at its end, and goes again from its start once reset.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -294,6 +322,7 @@ public class LevelObjectTests : GameTest {
 		S.Load(() => {
 			pickup = S.Pickup(PowerupPickup.PowerUpType.Speedy, 3f);
 			platform = S.MovingPlatform(PlatformStart, PlatformEnd);
+			platform.stopAtDestination = true;
 			button = S.Switch(5f, platform);
 			obstacle = S.Obstacle(Obstacle.obstacleType.speedy, 20f);
 			ring = S.SuperRing<SuperSpeedy>(30f);
@@ -322,6 +351,8 @@ public class LevelObjectTests : GameTest {
 		Assert.False(Wall(obstacle).activeSelf);
 		Assert.True(Wall(obstacle).GetComponent<BoxCollider>().enabled);
 		Assert.True(ring.GetComponent<BoxCollider>().enabled);
+		S.Enter(button.gameObject);
+		Assert.True(GameScenes.Run(() => platform.transform.position == PlatformEnd, 2f));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -388,6 +419,15 @@ public class LevelObjectTests : GameTest {
 	}
 
 	[Fact]
+	public void Job28_ADeathDuringTheEndingSequenceStillEndsTheLevel() {
+		S.Load();
+		S.Enter(GameObject.Find("EndingSequence"));
+		S.Idle(1f);
+		Assert.True(S.Die());
+		Assert.True(GameScenes.Run(() => SceneManager.GetActiveScene().name == "ScoreScreen", 60f));
+	}
+
+	[Fact]
 	public void Job28_WithoutALoadingManagerTheLevelManagerLoadsTheNextLevel() {
 		S.Load();
 		Object.Destroy(GameObject.Find("LoadingManager"));
@@ -409,6 +449,24 @@ public class LevelObjectTests : GameTest {
 
 		S.Exit(suction.gameObject);
 		Assert.False(filters.onPortalPull);
+	}
+
+	[Fact]
+	public void Job28_PortalLightPulsesBetweenItsLeastAndMostBrightness() {
+		EndPortalLighting lighting = null;
+		S.Load(() => {
+			lighting = S.Portal(70f).gameObject.AddComponent<EndPortalLighting>();
+			lighting.portalCircle = GameScenes.Make("Circle", lighting.transform);
+			lighting.portalArms = GameScenes.Make("Arms", lighting.transform);
+			lighting.portalCircle.AddComponent<MeshRenderer>().sharedMaterial = lighting.portalArms.AddComponent<MeshRenderer>().sharedMaterial = Host.Material("Portal");
+			lighting.minBrightness = 1f;
+			lighting.maxBrightness = 2f;
+			lighting.emissionSpeed = 1f;
+		});
+		List<float> seen = new List<float>();
+		GameScenes.Run(() => { seen.Add(lighting.portalArms.GetComponent<Renderer>().material.GetColor("_EmissionColor").r); return false; }, 2f);
+		Assert.Equal(Mathf.LinearToGammaSpace(1f), seen.Min(), 1);
+		Assert.Equal(Mathf.LinearToGammaSpace(2f), seen.Max(), 1);
 	}
 
 	[Fact]
@@ -441,6 +499,24 @@ public class LevelObjectTests : GameTest {
 	}
 
 	[Fact]
+	public void Job29_AWhiteFirstColourTintsTheLevelWhite() {
+		S.Load(() => Object.FindObjectOfType<EnvironmentController>().initColor = EnvironmentController.EnvironmentColor.white);
+		Assert.Equal(Color.white, Floor().GetColor("_Tint"));
+	}
+
+	// The repeating glow turns to the next colour on its pulses, and goes on after a death and after a reload.
+	[Fact]
+	public void Job29_RepeatingGlowGoesOnAfterADeathAndAReload() {
+		S.Load(() => Object.FindObjectOfType<EnvironmentController>().repeatingGlow = true);
+		foreach (System.Action restart in new System.Action[] { () => Assert.True(S.Die()), S.Reload }) {
+			restart();
+			Color before = Floor().GetColor("_Tint");
+			S.Idle(2.6f);
+			Assert.NotEqual(before, Floor().GetColor("_Tint"));
+		}
+	}
+
+	[Fact]
 	public void Job29_ReloadGoesBackToTheFirstColourAndTheNextCheckpointOnlyArms() {
 		GameObject secondCheckpoint = null;
 		S.Load(() => secondCheckpoint = S.Checkpoint(20f));
@@ -454,6 +530,7 @@ public class LevelObjectTests : GameTest {
 		Assert.Equal(S.BlueTint, Floor().GetColor("_Tint"));
 	}
 
+	// After a reload the drained colour is the level's own again.
 	[Fact]
 	public void Job29_CheckpointDrainFadesTheNewColourToWhite_ARespawnFinishesIt() {
 		GameObject secondCheckpoint = null;
@@ -470,5 +547,10 @@ public class LevelObjectTests : GameTest {
 		Assert.True(S.Die());
 		Assert.Equal(Color.white, Floor().GetColor("_Tint"));
 		Assert.Equal(Color.white, RenderSettings.fogColor);
+
+		S.Reload();
+		S.ReachCheckpoint();
+		S.Enter(secondCheckpoint);
+		Assert.Equal(S.RedTint, Floor().GetColor("_Tint"));
 	}
 }

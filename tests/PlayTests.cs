@@ -277,9 +277,12 @@ public class PlayTests : GameTest {
 
 	// 20. Checkpoints and respawn
 
-	static PlatformProperties StartWithAWallAhead() {
+	static PlatformProperties StartWithAWallAhead(bool sticky = false) {
 		PlatformProperties wall = null;
-		PlayScene.Start(() => wall = PlayScene.Platform("Wall", new Vector3(0f, 5f, 20.5f), new Vector3(10f, 10f, 1f)));
+		PlayScene.Start(() => {
+			wall = PlayScene.Platform("Wall", new Vector3(0f, 5f, 20.5f), new Vector3(10f, 10f, 1f));
+			wall.sticky = sticky;
+		});
 		return wall;
 	}
 
@@ -335,9 +338,12 @@ public class PlayTests : GameTest {
 
 	// 21. Restart
 
-	[Fact]
-	public void Job21_Restart_BackspaceTakesAllBackToTheLevelStart() {
-		PlatformProperties wall = StartWithAWallAhead();
+	// A wall that starts sticky is sticky again.
+	[Theory]
+	[InlineData(false, "none")]
+	[InlineData(true, "sticky")]
+	public void Job21_Restart_BackspaceTakesAllBackToTheLevelStart(bool startsSticky, string type) {
+		PlatformProperties wall = StartWithAWallAhead(startsSticky);
 		PlayScene.Shooting.EnablePower("Speedy");
 		Shoot(KeyCode.Mouse0);
 		PlayScene.Teleport(new Vector3(0f, 1f, GameScenes.CheckpointZ));
@@ -347,7 +353,7 @@ public class PlayTests : GameTest {
 		Assert.True(Respawned());
 
 		Assert.Equal(GameScenes.StartPosition, PlayScene.Player.transform.position);
-		Assert.Equal("none", wall.PlatformType());
+		Assert.Equal(type, wall.PlatformType());
 		Assert.False(GameObject.Find("Checkpoint").GetComponent<CheckpointParticles>().active.activeSelf);
 		Assert.Equal(GameScenes.StartPosition, Checkpoint.GetActivePos());
 		Assert.Equal(1, TriggerRespawn.numRestarts);
