@@ -151,6 +151,20 @@ public class LevelObjectTests : GameTest {
 		}
 	}
 
+	// The tutorial's start-up hexagon goes on opening past 0.8, where the level counts as started, and switches off at 1.
+	[Fact]
+	public void TutorialStartUpHexagonOpensFullyThenSwitchesOff() {
+		GameScenes.Install();
+		Host.SetScenes("Tutorial_Level_1");
+		Host.Scene("Tutorial_Level_1", GameScenes.BuildLevel);
+		Host.Start();
+		CameraFilterPack_AAA_SuperHexagon hexagon = S.Player.GetComponentInChildren<CameraFilterPack_AAA_SuperHexagon>();
+
+		Assert.True(GameScenes.Run(() => S.Player.GetComponentInChildren<FilterController>().startUpComplete, 3f));
+		Assert.True(GameScenes.Run(() => !hexagon.enabled, 1f));
+		Assert.InRange(hexagon.Radius, 1f, 1.1f);
+	}
+
 	// The platform's ends are world points, also under a parent that stands elsewhere.
 	[Theory]
 	[InlineData(false)]
@@ -299,9 +313,11 @@ public class LevelObjectTests : GameTest {
 			GameObject go = GameScenes.Make("Piece", controller.transform);
 			go.AddComponent<Animator>();
 			piece = go.AddComponent<UnkillableObstacleBehaviour>();
+			piece.reverseAnimation = true;
 			piece.particles = new[] { GameScenes.Make("Lasers", go.transform) };
 		});
 		Assert.True(piece.GetComponent<Animator>().enabled);
+		Assert.True(Host.AnimatorFlag(piece.GetComponent<Animator>(), "Reverse"));
 		Assert.True(piece.particles[0].activeSelf);
 
 		piece.transform.parent.position = new Vector3(0f, 1f, 200f);

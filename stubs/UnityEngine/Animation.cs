@@ -1,6 +1,6 @@
 // Stand-in for the engine's particles and animation: ParticleSystem keeps whether it plays and its modules'
-// values, Animator keeps its current state, triggers and bools, Animation its states' speeds, and
-// AnimationCurve evaluates its keys. Nothing is simulated or drawn.
+// values, Animator keeps its current state, triggers and bools until it is enabled again, Animation its
+// states' speeds, and AnimationCurve evaluates its keys. Nothing is simulated or drawn.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -165,6 +165,13 @@ namespace UnityEngine {
 		public void Rebind() {
 			state = "";
 			flags.Clear();
+		}
+
+		// As in the engine, an animator enabled again starts from its default state and parameters.
+		[NonSerialized] bool wasEnabled;
+		internal override void EngineEnabledChanged(bool enabled) {
+			if (enabled && wasEnabled) Rebind();
+			wasEnabled |= enabled;
 		}
 	}
 
