@@ -120,8 +120,9 @@ public class ScoreList : MonoBehaviour {
         string deci = "";
         // Pads to two digits before the point, for example 5.5 becomes "05.50". The printed
         // value is checked, so a remainder of 9.996 rounds to "10.00" with no pad.
-        if (seconds.ToString("F2").Length < 5) deci = "0" + seconds.ToString("F2");
-        else deci = seconds.ToString("F2");
+        string printed = seconds.ToString("F2");
+        if (printed.Length < 5) deci = "0" + printed;
+        else deci = printed;
         string niceTime = minutes + ":" + deci;
         return niceTime;
     }
