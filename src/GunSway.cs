@@ -151,12 +151,12 @@ public class GunSway : MonoBehaviour
                 resetPosCurrentLerpTimer += Time.deltaTime * toDefaultPosSpeed;
                 float p = ClampLerpTimer(resetPosCurrentLerpTimer, resetPosLerpTime);
 
-                Vector3 endValue1 = new Vector3(gunObject.transform.localPosition.x,
+                Vector3 defaultPosition = new Vector3(gunObject.transform.localPosition.x,
                     defaultYPos, gunObject.transform.localPosition.z);
 
                 gunObject.transform.localPosition =
                     Vector3.Lerp(gunObject.transform.localPosition,
-                        endValue1, p);
+                        defaultPosition, p);
 
                 if (p >= 1f)
                 {
@@ -241,9 +241,7 @@ public class GunSway : MonoBehaviour
         }
 
         //put in frame for easy linear interploation
-        float t = currentLerpTimer / lerpTimeDuration;
-
-        return t;
+        return currentLerpTimer / lerpTimeDuration;
     }
 
     private void ResetLandingSway()
@@ -304,8 +302,8 @@ public class GunSway : MonoBehaviour
     {
         float waveSlice = 0.0f;
 
-        Vector3 testVar = transform.localPosition;
-        Vector3 testVar3 = transform.localPosition;
+        Vector3 newPosition = transform.localPosition;
+        Vector3 lastPosition = transform.localPosition;
 
         // A paused game or bouncy ground leaves the position as it is.
         if (Time.timeScale != 0 && !playerMovement.onBouncy)
@@ -349,20 +347,20 @@ public class GunSway : MonoBehaviour
                     translateChange = totalAxes * translateChange;
 
                     if (horiz)
-                        testVar.x = midpoint + translateChange;
+                        newPosition.x = midpoint + translateChange;
                     else
-                        testVar.y = midpoint + translateChange;
+                        newPosition.y = midpoint + translateChange;
                 }
                 else
                 {
                     if (horiz)
-                        testVar.x = midpoint;
+                        newPosition.x = midpoint;
                     else
-                        testVar.y = midpoint;
+                        newPosition.y = midpoint;
                 }
 
-                transform.localPosition = testVar;
-                testVar3 = transform.localPosition;
+                transform.localPosition = newPosition;
+                lastPosition = transform.localPosition;
             }
             else
             {
@@ -370,7 +368,7 @@ public class GunSway : MonoBehaviour
                 waveSlice = 0;
                 horizontal = 0;
                 vertical = 0;
-                transform.localPosition = testVar3;
+                transform.localPosition = lastPosition;
             }
         }
     }
