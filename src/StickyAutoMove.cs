@@ -7,7 +7,7 @@ using UnityEngine;
 public class StickyAutoMove : MonoBehaviour
 {
     private Vector3 dir;
-    private bool flag;
+    private bool directionTaken;
 
     void Update()
     {
@@ -26,21 +26,21 @@ public class StickyAutoMove : MonoBehaviour
         {
             if (other.gameObject.GetComponent<PlatformProperties>().sticky && other.gameObject.tag == "ModifiableWall")
             {
-                // The direction is taken once per contact; flag stays set until the player leaves
+                // The direction is taken once per contact; directionTaken stays set until the player leaves
                 // the wall or touches a platform that is not sticky.
-                if (flag == false)
+                if (directionTaken == false)
                 {
-                    flag = true;
+                    directionTaken = true;
                     dir = other.gameObject.GetComponentInChildren<Direction>().GetDirection();
                 }
             }
             else
-                flag = false;
+                directionTaken = false;
         }
     }
 
     void OnCollisionExit(Collision other)
     {
-        flag = false;
+        directionTaken = false;
     }
 }
