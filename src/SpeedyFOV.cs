@@ -68,16 +68,16 @@ public class SpeedyFOV : MonoBehaviour
 
         // The camera only widens above changeFOVSpeed while the speedy or bounce state is also
         // active. Fast movement without a power keeps the normal FOV.
-        bool val = velocity.magnitude >= changeFOVSpeed && (playerCapsule.GetComponent<PlayerMovement>().onSpeedy || playerCapsule.GetComponent<AlterSpeed>().bounceSpeed);
+        bool widenFOV = velocity.magnitude >= changeFOVSpeed && (playerCapsule.GetComponent<PlayerMovement>().onSpeedy || playerCapsule.GetComponent<AlterSpeed>().bounceSpeed);
 
         // On a state flip the lerp restarts from the current FOV, so reversing mid-transition does
         // not snap back to the original or maximum value.
-        if (HasChanged(val))
+        if (HasChanged(widenFOV))
         {
             changeFOV = thisCamera.fieldOfView;
         }
 
-        if (val)
+        if (widenFOV)
         {
             decreaseT = 0;
             var newFov = Mathf.Lerp(changeFOV, maxFOV, increaseT);
