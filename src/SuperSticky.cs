@@ -113,10 +113,10 @@ public class SuperSticky : SuperChargedPower
 
         Quaternion startingRotation = rotationHelper.transform.localRotation;
 
-        // This local value hides the targetRotation field. It is a 90 degree turn about the ring's
+        // A 90 degree turn about the ring's
         // forward axis, as turned for its direction, applied on top of the current helper rotation.
-        Quaternion targetRotation = Quaternion.AngleAxis(90, GetTargetDirection());
-        targetRotation *= startingRotation;
+        Quaternion endRotation = Quaternion.AngleAxis(90, GetTargetDirection());
+        endRotation *= startingRotation;
 
         PlayerGravity gravity = player.GetComponent<PlayerGravity>();
 
@@ -128,18 +128,18 @@ public class SuperSticky : SuperChargedPower
 
         // At 200 degrees per second the 90 degree turn takes about 0.45 s. Gravity is recalculated
         // on every frame along the way.
-        while (rotationHelper.transform.localRotation != targetRotation 
-            && !Mathf.Approximately(Quaternion.Angle(rotationHelper.transform.localRotation, targetRotation), 0.0f))
+        while (rotationHelper.transform.localRotation != endRotation 
+            && !Mathf.Approximately(Quaternion.Angle(rotationHelper.transform.localRotation, endRotation), 0.0f))
         {
             rotationHelper.transform.localRotation = Quaternion.RotateTowards(rotationHelper.transform.localRotation,
-                                                                            targetRotation,
+                                                                            endRotation,
                                                                             turningRate * Time.deltaTime);
             gravity.SetNewGravity();
             yield return null;
         }
 
         // Snaps to the exact target to remove any small error left over from RotateTowards.
-        rotationHelper.transform.localRotation = targetRotation;
+        rotationHelper.transform.localRotation = endRotation;
     }
 
     protected override void OnTriggerEnter(Collider other)
