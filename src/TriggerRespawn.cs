@@ -127,8 +127,7 @@ public class TriggerRespawn : MonoBehaviour
     private float RespawnFadeToBlack() {
         GameObject fader = GameObject.Find("Fader");
         if (fader != null) {
-            float timeTaken = fader.GetComponent<Fade>().ShortFadeTextureIn();
-            return timeTaken;
+            return fader.GetComponent<Fade>().ShortFadeTextureIn();
         }
         return 0;
     }
@@ -136,8 +135,7 @@ public class TriggerRespawn : MonoBehaviour
     private float RespawnFadeFromBlack() {
         GameObject fader = GameObject.Find("Fader");
         if (fader != null) {
-            float timeTaken = fader.GetComponent<Fade>().ShortFadeTextureOut();
-            return timeTaken;
+            return fader.GetComponent<Fade>().ShortFadeTextureOut();
         }
         return 0;
     }
@@ -166,28 +164,28 @@ public class TriggerRespawn : MonoBehaviour
     GameObject RespawnPlayer() {
         // The new player is built from the prefab, so permanent power flags are read from the old
         // instance before it is destroyed.
-        GameObject exisitingPlayer = PlayerSingleton.Instance.gameObject;
+        GameObject player = PlayerSingleton.Instance.gameObject;
 
-        bool wasInfinitelySticky = exisitingPlayer.GetComponent<PlayerShooting>().permSticky;
-        bool wasInfinitelySpeedy = exisitingPlayer.GetComponent<PlayerShooting>().permSpeedy;
-        bool wasInfinitelyBouncy = exisitingPlayer.GetComponent<PlayerShooting>().permBouncy;
+        bool wasInfinitelySticky = player.GetComponent<PlayerShooting>().permSticky;
+        bool wasInfinitelySpeedy = player.GetComponent<PlayerShooting>().permSpeedy;
+        bool wasInfinitelyBouncy = player.GetComponent<PlayerShooting>().permBouncy;
 
-        PlayerShooting.firingMode correctFiringMode = GetCorrectFiringMode(exisitingPlayer.GetComponent<PlayerShooting>().GetCurrentFiringMode(), wasInfinitelySpeedy, wasInfinitelyBouncy, wasInfinitelySticky);
+        PlayerShooting.firingMode correctFiringMode = GetCorrectFiringMode(player.GetComponent<PlayerShooting>().GetCurrentFiringMode(), wasInfinitelySpeedy, wasInfinitelyBouncy, wasInfinitelySticky);
         previousFiringMode = correctFiringMode;
 
-        ProjectileManager projectileManager = exisitingPlayer.GetComponentInChildren<ProjectileManager>();
+        ProjectileManager projectileManager = player.GetComponentInChildren<ProjectileManager>();
         if(projectileManager != null) {
             // Projectiles are cleared before the old player is destroyed, while the manager can
             // still be reached through the player.
             projectileManager.DestroyProjectiles();
         }
 
-        Destroy(exisitingPlayer);
+        Destroy(player);
 
-        exisitingPlayer = Instantiate(playerPrefab, respawnPosition, respawnRotation) as GameObject;
-        exisitingPlayer.name = "PlayerCapsule";
+        player = Instantiate(playerPrefab, respawnPosition, respawnRotation);
+        player.name = "PlayerCapsule";
 
-        PlayerShooting playerShooting = exisitingPlayer.GetComponent<PlayerShooting>();
+        PlayerShooting playerShooting = player.GetComponent<PlayerShooting>();
 
         playerShooting.hasSticky = wasInfinitelySticky;
         playerShooting.permSticky = wasInfinitelySticky;
@@ -200,9 +198,9 @@ public class TriggerRespawn : MonoBehaviour
 
         // Power selection waits until the end of the frame, after the new instance has run its own
         // startup.
-        StartCoroutine(DelaySelectPreviousPower(exisitingPlayer));
+        StartCoroutine(DelaySelectPreviousPower(player));
 
-        return exisitingPlayer;
+        return player;
     }
 
     void ResetFilterController(GameObject player) {
