@@ -69,7 +69,7 @@ public class PlayerMovement : MonoBehaviour
 
     public HitDirection hitDirection;                   //Stores the direction the player hitted the platform
 
-    private PlayerGravity rotationHandler;
+    private PlayerGravity playerGravity;
 
     public ModifiableWall currentStickyWall { get; private set; }
     public float ForwardBackward;
@@ -102,7 +102,7 @@ public class PlayerMovement : MonoBehaviour
             RotationHelper.Instance.ResetHelper(gameObject);
         }
 
-        rotationHandler = GetComponent<PlayerGravity>();
+        playerGravity = GetComponent<PlayerGravity>();
         jumping = false;
         filterController = GetComponentInChildren<FilterController>();
     }
@@ -208,12 +208,12 @@ public class PlayerMovement : MonoBehaviour
     //Allow movement if the camera has done the initial one clock wise spin
     bool AllowMovement()
     {
-        bool Can_Move = true;
+        bool canMove = true;
         if (filterController != null)
         {
-            Can_Move = filterController.startUpComplete;
+            canMove = filterController.startUpComplete;
         }
-        return Can_Move;
+        return canMove;
     }
 
     //returns a normalised vector towards the next area defined by the wall
@@ -330,8 +330,7 @@ public class PlayerMovement : MonoBehaviour
     bool CheckGrounded()
     {
         RaycastHit hit;
-        var direction = Vector3.zero;
-        direction = -transform.up;
+        var direction = -transform.up;
 
         // The 1.5 unit ray is cast along the player's own down, so grounding follows the player's
         // current gravity direction.
@@ -524,7 +523,7 @@ public class PlayerMovement : MonoBehaviour
         currentStickyWall = null;
 
         //Reset the gravity of the player back to normal
-        rotationHandler.SetNewGravity();
+        playerGravity.SetNewGravity();
 
         //reset to non-sticky state
         onSticky = false;
@@ -767,8 +766,7 @@ public class PlayerMovement : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(platformCheck, out hit, 1.25f))
         {
-            GameObject colliderObject = hit.collider.gameObject;
-            return colliderObject;
+            return hit.collider.gameObject;
         }
         return null;
     }
@@ -776,10 +774,7 @@ public class PlayerMovement : MonoBehaviour
     Vector3 GetJumpVector(float value = 1.0f)
     {
         //Get jump vector via transform so that it can operate relative to gravity
-        Vector3 relativeUp = Vector3.zero;
-        relativeUp = transform.up * value;
-
-        return relativeUp;
+        return transform.up * value;
     }
 
     /// <summary>
@@ -881,7 +876,7 @@ public class PlayerMovement : MonoBehaviour
         // jumping is set even when the 0.08 second cooldown blocks the bounce, so a blocked bounce
         // also stops a normal jump.
         jumping = true;
-        rotationHandler.SetNewGravity();
+        playerGravity.SetNewGravity();
 
         float bounceDelay = 0.08f;
         // Contacts within 0.08 seconds of the last bounce or obstacle push are ignored, so
@@ -939,7 +934,7 @@ public class PlayerMovement : MonoBehaviour
     void ObstacleBounce(Vector3 normal, GameObject platform)
     {
         
-        rotationHandler.SetNewGravity();
+        playerGravity.SetNewGravity();
 
         rigidBody.velocity = new Vector3(rigidBody.velocity.x, 0, rigidBody.velocity.z);
 
