@@ -178,8 +178,7 @@ public class Checkpoint : MonoBehaviour
 	{
 		if (active != null)
 		{
-			Transform temp = active.GetComponentInParent<Transform>();
-			return temp;
+			return active.GetComponentInParent<Transform>();
 		}
 		else
 		{

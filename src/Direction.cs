@@ -11,9 +11,7 @@ public class Direction : MonoBehaviour
 	public Vector3 GetDirection()
 	{
 		Vector3 direction = endPoint.position - startPoint.position; 
-		float mag = direction.magnitude; 
-
-		return direction / mag; 
+		return direction / direction.magnitude; 
 	}
 
 	public void SetPoints(Transform start)

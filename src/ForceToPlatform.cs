@@ -73,9 +73,7 @@ public class ForceToPlatform : MonoBehaviour
         Vector3 difference = other.transform.position - transform.position;
         float distance = difference.magnitude;
         // Unit vector, so the force size comes only from forceValue.
-        Vector3 direction = difference / distance;
-
-        return direction;
+        return difference / distance;
     }
 
     void OnTriggerStay(Collider other)

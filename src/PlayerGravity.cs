@@ -26,10 +26,9 @@ public class PlayerGravity : MonoBehaviour
 	
 	public void SetNewGravity ()
 	{
-		float gravityValue =  currentGravityValue;
 		// Gravity goes negative along transform.up; with the player upside down, the -20 value
 		// pulls toward world up. It must be called again after the player rotates.
-		Physics.gravity = transform.up * gravityValue;
+		Physics.gravity = transform.up * currentGravityValue;
 	}
 	
 	/// <summary>
