@@ -58,9 +58,9 @@ public class Checkpoint : MonoBehaviour
 		// not repeated.
 		if (active != this && col.tag == "Player") {
 			if (activateBloom) {
-				FilterController f = col.GetComponentInChildren<FilterController>();
-				f.onCheckPoint = true;
-                f.bloom.bloomIntensity = f.checkpointIntensity;
+				FilterController filterController = col.GetComponentInChildren<FilterController>();
+				filterController.onCheckPoint = true;
+                filterController.bloom.bloomIntensity = filterController.checkpointIntensity;
             }
 			ActivatePlatform(col.gameObject);
 			ActivateWigglar();
