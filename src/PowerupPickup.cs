@@ -104,7 +104,7 @@ public class PowerupPickup : MonoBehaviour
     /// Maps the type to a colour: Bouncy is red, Sticky is yellow, and Speedy or All fall back to
     /// blue.
     /// </summary>
-    private FilterController.VignetteColour ConvertStringToColor()
+    private FilterController.VignetteColour ConvertTypeToColor()
     {
         FilterController.VignetteColour col = FilterController.VignetteColour.Blue;
         if (PowerupType == PowerUpType.Bouncy)
@@ -135,8 +135,8 @@ public class PowerupPickup : MonoBehaviour
             if (transform.parent != null)
             {
                 // Checks if all powers will be activated at once (used for powers arch)
-                filterController.ActivateColorBloom(ConvertStringToColor(),
-                    (transform.parent.tag == "AllPowers") ? true : false); //changes colours based on which powerup
+                filterController.ActivateColorBloom(ConvertTypeToColor(),
+                    transform.parent.tag == "AllPowers"); //changes colours based on which powerup
             }
             else                                        //if its in game, ungrouped, the power string is set directly
             {
