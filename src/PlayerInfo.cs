@@ -44,18 +44,18 @@ public class PlayerInfo : MonoBehaviour
 
     public void SetPlayerName(GameObject TextName)
     {
-        Text Name = TextName.GetComponent<Text>();
-        if (Name != null)
+        Text nameText = TextName.GetComponent<Text>();
+        if (nameText != null)
         {
-            SetPlayerName(Name.text);
+            SetPlayerName(nameText.text);
         }
     }
 
     public void DisplayPlayerName(GameObject ObjectToDisplay)
     {
-        Text Text = ObjectToDisplay.GetComponent<Text>();
+        Text nameText = ObjectToDisplay.GetComponent<Text>();
         
-        Text.text = "Player Name: " + GetPlayerName();
+        nameText.text = "Player Name: " + GetPlayerName();
     }
 
 	public void ResetPlayerName()
