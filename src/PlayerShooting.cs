@@ -521,11 +521,9 @@ public class PlayerShooting : MonoBehaviour
     /// <param name="power"></param>
     public void EnablePower(string power)
     {
-        // A local of the enum's own name; in the case labels below, firingMode still resolves to
-        // the enum type.
-        firingMode firingMode = ConvertPowerToEnum(power);
+        firingMode mode = ConvertPowerToEnum(power);
 
-        switch(firingMode)
+        switch(mode)
         {
             case firingMode.bouncy:
                 hasBouncy = true;
@@ -548,7 +546,7 @@ public class PlayerShooting : MonoBehaviour
 
         // For "all" this falls to SelectSpeedy; for an unknown power nothing is granted and only
         // an owned Speedy would be selected.
-        SelectPower(firingMode);
+        SelectPower(mode);
         CheckPowerUI();
     }
 
