@@ -135,20 +135,20 @@ public class PlayerInput : MonoBehaviour
 			// Restart Level
 			if (characterActions.RestartLevel.WasPressed)
 			{
-				LevelChanger restartLevel = FindObjectOfType<LevelChanger>();
-				if (restartLevel != null)
+				LevelChanger levelChanger = FindObjectOfType<LevelChanger>();
+				if (levelChanger != null)
 				{
-					restartLevel.RestartLevel();
+					levelChanger.RestartLevel();
 				}
 			}
 
 			// Skip Level
 			if (characterActions.SkipLevel.WasPressed && GameDebug.isDebug)
 			{
-				LevelChanger skipLevel = FindObjectOfType<LevelChanger>();
-				if (skipLevel != null)
+				LevelChanger levelChanger = FindObjectOfType<LevelChanger>();
+				if (levelChanger != null)
 				{
-					skipLevel.SkipLevel();
+					levelChanger.SkipLevel();
 				}
 			}
 			
