@@ -57,10 +57,10 @@ public class Obstacle : MonoBehaviour
 
     void GetReferences()
     {
-        wallBehaviour = (ObstacleWallBehaviour)GetComponentInChildren(typeof(ObstacleWallBehaviour));
+        wallBehaviour = GetComponentInChildren<ObstacleWallBehaviour>();
         barrier = wallBehaviour.gameObject;
         
-        strut = (StrutColour)GetComponent(typeof(StrutColour));
+        strut = GetComponent<StrutColour>();
     }
 
     void InitObstacle()
@@ -86,15 +86,15 @@ public class Obstacle : MonoBehaviour
     void Update()
     {
         // If this wall is why the player can't use their filters, set them free
-        if ((GameObject)FilterController.wallBoxCollider == gameObject && !transform.GetChild(0).gameObject.activeSelf) {
+        if (FilterController.wallBoxCollider == gameObject && !transform.GetChild(0).gameObject.activeSelf) {
             StartCoroutine(SetTouchingObstacle());
         }
     }
 
     IEnumerator SetTouchingObstacle() {
         yield return new WaitForSeconds(FilterController._obstacleDelayDuration);
-        FilterController fc = GameObject.FindGameObjectWithTag("Player").GetComponentInChildren<FilterController>();
-        fc.touchingObstacle = false;
+        FilterController filterController = GameObject.FindGameObjectWithTag("Player").GetComponentInChildren<FilterController>();
+        filterController.touchingObstacle = false;
         FilterController.wallBoxCollider = null;
     }
 

@@ -7,7 +7,7 @@ public class ObstacleActivation : MonoBehaviour
     // Start is called before the first frame update
     void Awake()
     {
-        obstacle = GetComponentInParent(typeof(Obstacle)) as Obstacle;
+        obstacle = GetComponentInParent<Obstacle>();
         // Without a parent Obstacle, the trigger handler would fail on first contact.
         if (obstacle == null)
         {
