@@ -24,7 +24,7 @@ public class FilterController : MonoBehaviour {
 	private GameObject mainCamera;
 	private GameObject gunCamera;
 	private PlayerMovement playerMovement;
-	private AudioSource audioManager;
+	private AudioSource musicSource;
 
 	[Header("Start up")]
 	public float startUpSpeedMultiplier = 5f;
@@ -135,18 +135,18 @@ public class FilterController : MonoBehaviour {
 			GameObject music = GameObject.FindGameObjectWithTag ("Music");
 
 			if (music != null) {
-				audioManager = music.GetComponent<AudioSource> ();
+				musicSource = music.GetComponent<AudioSource> ();
 
 				// If the music already plays on awake, the start-up must not start it a second
 				// time.
-				if (audioManager.playOnAwake) {
+				if (musicSource.playOnAwake) {
 					startBgmAfterStartup = false;
 				} else {
 					startBgmAfterStartup = true;
 				}
 			}
 		} else {
-			audioManager = null;
+			musicSource = null;
 		}
 	}
 
@@ -252,8 +252,8 @@ public class FilterController : MonoBehaviour {
 		ShowHiddenStartupObjects();
 
 		// Starts the tutorial music if the start-up was cut short before it could play it.
-		if (audioManager != null && !audioManager.isPlaying && LevelManager.CurrentLevelName() == "Tutorial_Level_1")
-			audioManager.Play();
+		if (musicSource != null && !musicSource.isPlaying && LevelManager.CurrentLevelName() == "Tutorial_Level_1")
+			musicSource.Play();
 
 		if (preferencesManager != null) { 
 			preferencesManager.ClearBlurController();
@@ -399,8 +399,8 @@ public class FilterController : MonoBehaviour {
 				// objects show before the hexagon finishes opening at 1.0.
 				if (!startUpComplete && superHexagon.Radius >= 0.8) {
 
-					if (startBgmAfterStartup && audioManager != null) {
-						audioManager.Play();
+					if (startBgmAfterStartup && musicSource != null) {
+						musicSource.Play();
 					}
 
 					startUpComplete = true;
