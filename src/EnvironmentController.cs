@@ -268,7 +268,7 @@ public class EnvironmentController : MonoBehaviour
 		    }
 		}
 		
-		private void InitialiseEnviromentArrays()
+		private void InitialiseEnvironmentArrays()
 		{
 			InitBlockArray();
 			InitLightArrays();
@@ -326,15 +326,15 @@ public class EnvironmentController : MonoBehaviour
         {
             for (int i = 0; i < parent.childCount; i++)
             {
-                GameObject lightgo = parent.GetChild(i).gameObject;
+                GameObject lightObject = parent.GetChild(i).gameObject;
 
-                if (lightgo.GetComponent<Renderer>() != null)
+                if (lightObject.GetComponent<Renderer>() != null)
                 {
-                    AddLightData(lightgo);
+                    AddLightData(lightObject);
                 }
-                else if (lightgo.transform.childCount > 0)
+                else if (lightObject.transform.childCount > 0)
                 {
-                    SortLights(lightgo.transform);
+                    SortLights(lightObject.transform);
                 }
             }
         }
@@ -364,7 +364,7 @@ public class EnvironmentController : MonoBehaviour
 
         private void InitEnvironmentController()
         {
-            InitialiseEnviromentArrays();
+            InitialiseEnvironmentArrays();
 
             InitLights();
             InitEnvironmentLayer();
@@ -744,34 +744,34 @@ public class EnvironmentController : MonoBehaviour
 			float t = 0; 
 			Color startColor = environmentMaterials[0].GetColor("_Tint");
 
-            Color currentColor = startColor;
+            Color lerpedColor = startColor;
 
 			while (t < duration)
 			{
-				currentColor = Color.Lerp(startColor, finalColor, t / duration);
+				lerpedColor = Color.Lerp(startColor, finalColor, t / duration);
 				
                 for (int i = 0; i < environmentObjects.Count; i++)
 				{
-					environmentMaterials[i].SetColor("_Tint", currentColor);
+					environmentMaterials[i].SetColor("_Tint", lerpedColor);
 				}
 				
                 for (int i = 0; i < lightParentMaterials.Length; i++)
 				{
-					lightParentMaterials[i].SetColor("_Color", currentColor);
+					lightParentMaterials[i].SetColor("_Color", lerpedColor);
 				}
 
 			    for (int i = 0; i < lights.Count; i++)
 			    {
-			        lights[i].color = currentColor;
-			        towerController.ChangeLightColor(currentColor);
+			        lights[i].color = lerpedColor;
+			        towerController.ChangeLightColor(lerpedColor);
 			    }
                 
 				t += Time.deltaTime;
 				yield return null;
 			}
 
-			startColor = currentColor;
-            towerController.UpdateTowerColor(currentColor);
+			startColor = lerpedColor;
+            towerController.UpdateTowerColor(lerpedColor);
 		    changingToWhite = false;
 		}		
 		
@@ -779,13 +779,13 @@ public class EnvironmentController : MonoBehaviour
 		{
 			
 			float t = 0;
-		    Color currentColor = startColor;
+		    Color lerpedColor = startColor;
 
 			while (t < duration)
 			{
-			    currentColor = Color.Lerp(startColor, finalColor, t / duration);
+			    lerpedColor = Color.Lerp(startColor, finalColor, t / duration);
 			    
-				RenderSettings.fogColor = currentColor;
+				RenderSettings.fogColor = lerpedColor;
 
                 t += Time.deltaTime;
 				yield return null;
@@ -977,13 +977,13 @@ public class EnvironmentController : MonoBehaviour
 
             Color startColor = skyBoxMat.GetColor("_Tint");
 
-            Color currentColor = startColor;
+            Color lerpedColor = startColor;
             Color endColor = Color.black;
 
 	        while (t < duration)
 	        {
-	            currentColor = Color.Lerp(startColor, endColor, t / duration);
-                skyBoxMat.SetColor("_Tint", currentColor);
+	            lerpedColor = Color.Lerp(startColor, endColor, t / duration);
+                skyBoxMat.SetColor("_Tint", lerpedColor);
 
                 t += Time.deltaTime;
 	            yield return null;
@@ -1120,14 +1120,14 @@ public class EnvironmentController : MonoBehaviour
             float lowGlow = 1;
 
             float glowIn = overGlowValue;
-            float glowOUt = overGlowValue;
+            float glowOut = overGlowValue;
 
             float tailCut = 4.4f;
 
             while (pulseCount < maxPulses)
             {
                 yield return StartCoroutine(ChangeGlowOverTime(glowIn, lowGlow, maxGlow, tailCut));
-                yield return StartCoroutine(ChangeGlowOverTime(glowOUt, maxGlow, lowGlow, tailCut));
+                yield return StartCoroutine(ChangeGlowOverTime(glowOut, maxGlow, lowGlow, tailCut));
 
                 pulseCount++;
 
@@ -1136,7 +1136,7 @@ public class EnvironmentController : MonoBehaviour
                     float adjust = 1.2f;
 
                     glowIn /= adjust;
-                    glowOUt /= adjust;
+                    glowOut /= adjust;
                     tailCut /= adjust;
                 }
                 
