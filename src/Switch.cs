@@ -266,8 +266,7 @@ public class Switch : MonoBehaviour
 	{
 		if (projectileTrigger && shootable && collision.gameObject.name == "Projectile(Clone)")
 		{
-			GameObject col = collision.gameObject;
-			PlayerProjectile.ProjectileType projType = col.GetComponent<PlayerProjectile>().type;	// Check the projectiles type
+			PlayerProjectile.ProjectileType projType = collision.gameObject.GetComponent<PlayerProjectile>().type;	// Check the projectiles type
 			if (CheckSwitchHit(projType))
 			{
 				Trigger();
