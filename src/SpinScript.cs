@@ -12,9 +12,9 @@ public class SpinScript : MonoBehaviour
     void Update()
     {
         //Multiply by deltaTime, so that it won't update based on framerate.
-        Vector3 spinAxis = RotationPerSecond * Time.deltaTime;
+        Vector3 rotationThisFrame = RotationPerSecond * Time.deltaTime;
 
         //Rotate by the vector specified on the this.gameObject
-        gameObject.GetComponent<Transform>().Rotate(spinAxis);
+        gameObject.GetComponent<Transform>().Rotate(rotationThisFrame);
     }
 }
