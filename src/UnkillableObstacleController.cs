@@ -32,19 +32,18 @@ public class UnkillableObstacleController : MonoBehaviour
 		obstaclePieces = new List<UnkillableObstacleBehaviour>();
 		for (int i = 0, length = transform.childCount; i < length; ++i)
 		{
-			UnkillableObstacleBehaviour script = transform.GetChild(i).GetComponent<UnkillableObstacleBehaviour>();
+			UnkillableObstacleBehaviour piece = transform.GetChild(i).GetComponent<UnkillableObstacleBehaviour>();
 			// Only children active at Awake are controlled; ones activated later are ignored.
-			if (script != null && script.gameObject.activeSelf)
+			if (piece != null && piece.gameObject.activeSelf)
 			{
-				obstaclePieces.Add(script);
+				obstaclePieces.Add(piece);
 			}
 		}
 	}
 
 	void GetPlayerTransform()
 	{
-		GameObject player = GameObject.FindGameObjectWithTag("Player");
-		this.player = player.transform;
+		player = GameObject.FindGameObjectWithTag("Player").transform;
 	}
 
 	bool PlayerIsInRange()
