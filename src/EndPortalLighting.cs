@@ -43,8 +43,7 @@ public class EndPortalLighting : MonoBehaviour
 	{
 		// Ranges from min to max, e.g. max 3, min 1 gives 1..3.
 		float emission = minBrightness + Mathf.PingPong(Time.time * emissionSpeed, maxBrightness - minBrightness);
-		Color baseCol = Color.white;
-		Color finalCol = baseCol * Mathf.LinearToGammaSpace(emission);
+		Color finalCol = Color.white * Mathf.LinearToGammaSpace(emission);
 		circleMat.SetColor("_EmissionColor", finalCol);
 		armMat.SetColor("_EmissionColor", finalCol);
 	}
