@@ -50,8 +50,7 @@ public class AttractSequence : MonoBehaviour
         // A stored preference of 1 wins. Without the key, the session flag still decides.
         if (PlayerPrefs.HasKey("DisableAttract"))
         {
-            int prefvalue = PlayerPrefs.GetInt("DisableAttract");
-            if (prefvalue == 1)
+            if (PlayerPrefs.GetInt("DisableAttract") == 1)
             {
                 DisableAttract = true;
                 gameObject.SetActive(false);
@@ -183,22 +182,22 @@ public class AttractSequence : MonoBehaviour
     /// Steps alpha by 0.1 per fixed step, so a full fade takes 10 steps. Both images share the
     /// alpha read from rawImage.
     /// </summary>
-    IEnumerator FadeMovie(int Direction)
+    IEnumerator FadeMovie(int direction)
     {
-        float thing = Direction * 0.1f;
+        float alphaStep = direction * 0.1f;
         bool exit = false;
         while (!exit)
         {
-            float NewAlpha = rawImage.color.a + thing;
+            float NewAlpha = rawImage.color.a + alphaStep;
             NewAlpha = Mathf.Clamp01(NewAlpha);
             rawImage.color = new Color(255, 255, 255, NewAlpha);
             movieRawImage.color = new Color(255, 255, 255, NewAlpha);
 
-            if (Direction > 0 && NewAlpha == 1)
+            if (direction > 0 && NewAlpha == 1)
             {
                 exit = true;
             }
-            else if (Direction < 0 && NewAlpha == 0)
+            else if (direction < 0 && NewAlpha == 0)
             {
                 exit = true;
             }
