@@ -63,7 +63,7 @@ public class MenuLevelSelector : MonoBehaviour {
 	/// Like the string overload, a call while a load is running returns before spawning an
 	/// override or requesting a load.
 	/// </summary>
-	private void OpenLevel(int levelName, GameInstantiator.GameMode levelGameMode) {
+	private void OpenLevel(int buildIndex, GameInstantiator.GameMode levelGameMode) {
 		if(LoadingManager.instance.isLoading) {
 			return;
 		}
@@ -74,15 +74,15 @@ public class MenuLevelSelector : MonoBehaviour {
 			gameModeOverrideObject.name = "GameModeOverride";
 		}
 		
-		LoadingManager.instance.LoadLevel(levelName);
+		LoadingManager.instance.LoadLevel(buildIndex);
 	}
 
 	/// <summary>
 	/// The plain overloads pass Ignore, so story levels opened from level select get no mode
 	/// override.
 	/// </summary>
-	private void OpenLevel(int levelName) {
-		OpenLevel(levelName, GameInstantiator.GameMode.Ignore);
+	private void OpenLevel(int buildIndex) {
+		OpenLevel(buildIndex, GameInstantiator.GameMode.Ignore);
 	}
 
 	/// <summary>
@@ -266,8 +266,7 @@ public class MenuLevelSelector : MonoBehaviour {
 	/// time-trial mode.
 	/// </summary>
 	public void LoadTimeTrialLevel() {
-		string timeTrialLevel = "Level TT - PowerSplit";
-		OpenLevel(timeTrialLevel, GameInstantiator.GameMode.BonusLevel);
+		OpenLevel("Level TT - PowerSplit", GameInstantiator.GameMode.BonusLevel);
 	}
 
 	public void LoadSavedGameLevel() {
