@@ -58,7 +58,7 @@ public class LevelSelectButtonManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		RemoveAllListernersFromButtons();
+		RemoveAllListenersFromButtons();
 	}
 
 	[ContextMenu("Update button names from database")]
@@ -178,18 +178,18 @@ public class LevelSelectButtonManager : MonoBehaviour
 	/// A name whose first word is "Level" and which has at least four words drops that first word,
 	/// e.g. "Level 1 A Start" gives "1 A Start". Any other name is returned unchanged.
 	/// </summary>
-	string ConvertStringToTitle(string level)
+	string ConvertStringToTitle(string levelName)
 	{
-		string title = level;
-		string[] data = level.Split();
+		string title = levelName;
+		string[] words = levelName.Split();
 
-		if(data[0] == "Level" && data.Length >= 4)
+		if(words[0] == "Level" && words.Length >= 4)
 		{
-			title = data[1] + " " + data[2] + " " + data[3];
+			title = words[1] + " " + words[2] + " " + words[3];
 
-			for (int i = 4; i < data.Length; i++)
+			for (int i = 4; i < words.Length; i++)
 			{
-				title = title + " " + data[i];
+				title = title + " " + words[i];
 			}
 		}
 
@@ -214,7 +214,7 @@ public class LevelSelectButtonManager : MonoBehaviour
 		level.button.transform.GetChild(0).GetComponent<RawImage>().texture = image;
 	}
 
-	void RemoveAllListernersFromButtons()
+	void RemoveAllListenersFromButtons()
 	{
 		for (int i = 0; i < levels.Length; i++)
 		{
