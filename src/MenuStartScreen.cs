@@ -65,7 +65,7 @@ public class MenuStartScreen : MonoBehaviour {
 	/// The same button clicks a player would make are replayed: level select, then the story or
 	/// bonus list.
 	/// </summary>
-	void NavigateToLevelSelect(int number) {
+	void NavigateToLevelSelect(int sectorNumber) {
 		levelSelectButton.onClick.Invoke();
 
 		if(!loadingManager.bonusLevelSelect) {
@@ -74,7 +74,7 @@ public class MenuStartScreen : MonoBehaviour {
 			bonusButton.onClick.Invoke();
 		}
 
-		StartCoroutine(SelectCorrectSector(number));
+		StartCoroutine(SelectCorrectSector(sectorNumber));
 		// The request is cleared so a later return to the menu opens on the main screen.
 		LoadingManager.instance.menuStartLevelSelect = false;
 	}
@@ -86,11 +86,11 @@ public class MenuStartScreen : MonoBehaviour {
 	/// Sectors are counted from 1, so number 3 presses Next twice, one press per frame; a number of
 	/// 1 or less presses nothing.
 	/// </summary>
-	IEnumerator SelectCorrectSector(int number) {
+	IEnumerator SelectCorrectSector(int sectorNumber) {
 		// This works because now the events are triggered on the next frame, instead of the same frame
 		int currentSector = 1;
 
-		while(currentSector < number) {
+		while(currentSector < sectorNumber) {
 			nextSectorButton.onClick.Invoke();
 			currentSector++;
 			yield return null;
