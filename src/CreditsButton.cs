@@ -21,7 +21,7 @@ public class CreditsButton : MonoBehaviour
 
     private void Start()
     {
-        if (UnlockButton())
+        if (CreditsUnlocked())
         {
             AssignCreditsButton();
         }
@@ -32,11 +32,9 @@ public class CreditsButton : MonoBehaviour
         }
     }
 
-    bool UnlockButton()
+    bool CreditsUnlocked()
     {
-        bool CreditsUnlocked = Preferences.GetBool(Preferences.Preference.creditsUnlocked, false);
-
-        return CreditsUnlocked;
+        return Preferences.GetBool(Preferences.Preference.creditsUnlocked, false);
     }
 
     void AssignCreditsButton()
