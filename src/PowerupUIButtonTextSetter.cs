@@ -85,22 +85,22 @@ public class PowerupUIButtonTextSetter : MonoBehaviour
     /// <summary>
     /// A missing label is skipped. A missing binding empties the label.
     /// </summary>
-    void SetPowerupText(Text t, BindingSource b)
+    void SetPowerupText(Text label, BindingSource binding)
     {
-        if (t == null)
+        if (label == null)
         {
             Debug.LogError("PowerupUIButtonTextSetter.cs - A Text object is null!");
 
             return;
         }
-        if (b == null)
+        if (binding == null)
         {
             Debug.LogError("PowerupUIButtonTextSetter.cs - A BindingSource is null!");
-            t.text = string.Empty;
+            label.text = string.Empty;
         }
         else
         {
-            t.text = FriendlyBindingText(b.Name);
+            label.text = FriendlyBindingText(binding.Name);
         }
     }
 
@@ -150,8 +150,7 @@ public class PowerupUIButtonTextSetter : MonoBehaviour
     /// </summary>
     BindingSource GetFirstControllerBinding(PlayerAction action)
     {
-        var bindings = action.Bindings;
-        foreach (BindingSource binding in bindings)
+        foreach (BindingSource binding in action.Bindings)
         {
             if (binding.BindingSourceType == BindingSourceType.DeviceBindingSource)
             {
@@ -166,8 +165,7 @@ public class PowerupUIButtonTextSetter : MonoBehaviour
 
     BindingSource GetFirstKeyBinding(PlayerAction action)
     {
-        var bindings = action.Bindings;
-        foreach (BindingSource binding in bindings)
+        foreach (BindingSource binding in action.Bindings)
         {
             // Mouse and key bindings are both shown as keyboard labels, and whichever comes first
             // in order is used.
