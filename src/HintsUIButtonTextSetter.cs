@@ -214,15 +214,15 @@ public class HintsUIButtonTextSetter : MonoBehaviour
     /// <summary>
     /// A missing label is logged and skipped so the remaining hints are still set.
     /// </summary>
-    void SetHintText(Text t, string controlText)
+    void SetHintText(Text label, string controlText)
     {
-        if(t == null)
+        if(label == null)
         {
             Debug.LogError("HintsUIButtonTextSetter.cs - A Text variable is null!");
             return;
         }
 
-        t.text = controlText;
+        label.text = controlText;
         
     }
 
@@ -239,11 +239,11 @@ public class HintsUIButtonTextSetter : MonoBehaviour
         return unfriendly;
     }
 
-    string GetNameOfBinding(BindingSource b)
+    string GetNameOfBinding(BindingSource binding)
     {
-        if (b != null)
+        if (binding != null)
         {
-            return GetFriendlyName(b.Name);
+            return GetFriendlyName(binding.Name);
         }
 
         // Shown when an action has no binding of the requested kind.
@@ -252,8 +252,7 @@ public class HintsUIButtonTextSetter : MonoBehaviour
 
     BindingSource GetFirstControllerBinding(PlayerAction action)
     {
-        var bindings = action.Bindings;
-        foreach (var bind in bindings)
+        foreach (var bind in action.Bindings)
         {
             // Only the first gamepad binding is shown, even when an action has several.
             if (bind.BindingSourceType == BindingSourceType.DeviceBindingSource)
@@ -269,8 +268,7 @@ public class HintsUIButtonTextSetter : MonoBehaviour
 
     BindingSource GetFirstKeyBinding(PlayerAction action)
     {
-        var bindings = action.Bindings;
-        foreach (var bind in bindings)
+        foreach (var bind in action.Bindings)
         {
             // Mouse and keyboard bindings count equally here; whichever comes first in the
             // action's list is shown.
