@@ -66,8 +66,7 @@ public class AudioSettings : SettingsBase {
 
 	private void InitAudioSlider(Slider slider, Preferences.Preference pref) {
 		// A missing preference reads as 0.
-		float value = Preferences.GetFloat(pref, 0.0f);
-		slider.value = value;
+		slider.value = Preferences.GetFloat(pref, 0.0f);
 	}
 
 	private void InitAllSliders() {

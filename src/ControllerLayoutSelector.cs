@@ -64,9 +64,7 @@ public class ControllerLayoutSelector : SettingsBase
     {
         // Shows the slider position as 0 to 1 rather than its raw value, e.g. a 1 to 10 slider at
         // 5.5 reads 0.5.
-        float newSensitivityValue = SensSlider.normalizedValue;
-
-        sensSliderValue.text = newSensitivityValue.ToString();
+        sensSliderValue.text = SensSlider.normalizedValue.ToString();
     }
 
     void UpdateLookSmooth()

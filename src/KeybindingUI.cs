@@ -74,10 +74,9 @@ public class KeybindingUI : SettingsBase
 
     void UpdateSensitivityValueText()
     {
-        float value = MouseSensSlider.normalizedValue;
         // Shows the slider's 0 to 1 position, not its raw value; for example, 3 on a 1 to 5 slider
         // shows 0.5.
-        sliderText.text = value.ToString();
+        sliderText.text = MouseSensSlider.normalizedValue.ToString();
     }
 
     protected override void OnEnable()
@@ -373,8 +372,7 @@ public class KeybindingUI : SettingsBase
 
         HighlightRequestingButton(requestingButton);
 
-        Text t = requestingButton.GetComponentInChildren<Text>();
-        t.text = "...";
+        requestingButton.GetComponentInChildren<Text>().text = "...";
 
         ListenForBinding(action);
     }
