@@ -463,17 +463,13 @@ public class ResolutionSettingScript : SettingsBase
             currentSelectedRes = Screen.currentResolution;
         }
 
-        var w = currentSelectedRes.width;
-        var h = currentSelectedRes.height;
-        var r = currentSelectedRes.refreshRate;
-
         changesMade = (currentAntiAliasing != antiAliasingToggle.isOn) ||
             (currentBlur != blurToggle.isOn) ||
             (currentFullScreen != fullscreenCheckboxObject.isOn) ||
             (currentQuality != selectedQuality) ||
-            (currentResolution.width != w) ||
-            (currentResolution.height != h) ||
-            (currentResolution.refreshRate != r) ||
+            (currentResolution.width != currentSelectedRes.width) ||
+            (currentResolution.height != currentSelectedRes.height) ||
+            (currentResolution.refreshRate != currentSelectedRes.refreshRate) ||
             (currentShowUI != showUIToggle.isOn);
     }
 
@@ -512,7 +508,7 @@ public class ResolutionSettingScript : SettingsBase
         //we cant rely on the toggle function to change the options display
         //so we manually set it to the original option
         ResetResolutionToDefault();
-        ResetQualtiyToDefault();
+        ResetQualityToDefault();
 
         MenuAudioManager.Instance.EnableClickSound(true);
     }
@@ -520,13 +516,13 @@ public class ResolutionSettingScript : SettingsBase
     private void ResetResolutionToDefault()
     {
         // currentResolution is swapped temporarily, so FindCurrentResIndex finds the default's index.
-        var temp = currentResolution;
+        var appliedResolution = currentResolution;
         currentResolution = defaultResolution;
         selectedResIndex = FindCurrentResIndex();
         UpdateSelectedResLabel();
         // Restores the applied resolution so UpdateChangesMade still sees the default as a pending
         // change.
-        currentResolution = temp;   //Since default is set to default, we need to revert it so the UpdateChanges still recognises that changes have been made
+        currentResolution = appliedResolution;   //Since default is set to default, we need to revert it so the UpdateChanges still recognises that changes have been made
     }
 
     private void ResetQualityToCurrent()
@@ -535,7 +531,7 @@ public class ResolutionSettingScript : SettingsBase
         UpdateSelectedQualityLabel();
     }
 
-    private void ResetQualtiyToDefault()
+    private void ResetQualityToDefault()
     {
         selectedQuality = maxQualityLevel;
         UpdateSelectedQualityLabel();
