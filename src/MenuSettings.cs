@@ -48,11 +48,11 @@ public class MenuSettings : MonoBehaviour
 	{
 		// Unpauses first, which restores time scale and audio before the reload, and leaves the
 		// cursor visible.
-		Pause Pause = FindObjectOfType<Pause>();
+		Pause pause = FindObjectOfType<Pause>();
 
-		if(Pause != null)
+		if(pause != null)
 		{
-			Pause.UnpauseGame(false);
+			pause.UnpauseGame(false);
 		}
 
 		ReloadManager.Instance.ReloadLevel();
