@@ -17,8 +17,8 @@ public class LevelSelectUnlock : MonoBehaviour
 	{
 		// Defaults to locked when the preference was never stored. Locking greys the text, and
 		// unlocking leaves the authored colour.
-		bool storyGroupActive = Preferences.GetBool(Preferences.Preference.levelSelectUnlocked, false);
-		SetButtonActive(storyGroupActive);
+		bool levelSelectUnlocked = Preferences.GetBool(Preferences.Preference.levelSelectUnlocked, false);
+		SetButtonActive(levelSelectUnlocked);
 	}
 
 	void SetButtonActive (bool active)
