@@ -128,17 +128,17 @@ public class MenuScreenManager : MonoBehaviour {
 	}
 
 	void StoreCurrentSelectedButton() {
-		GameObject currSelected;
+		GameObject selectedButton;
 
 		// The tracked button is preferred over the EventSystem's, because with mouse input the
 		// EventSystem selection is often cleared to null.
 		if(currentSelected != null) {
-			currSelected = currentSelected;
+			selectedButton = currentSelected;
 		} else {
-			currSelected = EventSystem.current.currentSelectedGameObject;
+			selectedButton = EventSystem.current.currentSelectedGameObject;
 		}
 
-		previousSelectedButtons.Push(currSelected);
+		previousSelectedButtons.Push(selectedButton);
 	}
 
 	private void SetSelectedButton(GameObject button, bool clearCurrent = false) {
