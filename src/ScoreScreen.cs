@@ -266,20 +266,20 @@ public class ScoreScreen : MonoBehaviour
                     // Get the minutes
                     int minutes = Mathf.FloorToInt(yourTime / 60F); // "time" is time in seconds
                                                                     // Get the seconds
-                    float seconds2 = yourTime - (minutes * 60);
-                    while (seconds2 > 60F) {
-                        seconds2 -= 60F;
+                    float seconds = yourTime - (minutes * 60);
+                    while (seconds > 60F) {
+                        seconds -= 60F;
                         minutes++;
                     }
-                    string deci2 = "";
-                    if (seconds2 < 10) deci2 = "0" + seconds2.ToString("F2");
-                    else deci2 = seconds2.ToString("F2");
-                    string niceTime2 = minutes + ":" + deci2;
-                    text.text = niceTime2;
+                    string deci = "";
+                    if (seconds < 10) deci = "0" + seconds.ToString("F2");
+                    else deci = seconds.ToString("F2");
+                    string niceTime = minutes + ":" + deci;
+                    text.text = niceTime;
 
                     // If this is on top, let the player know his record was broken
                     if (record){
-                        PlayerBestTimeText.GetComponent<Text>().text = niceTime2;
+                        PlayerBestTimeText.GetComponent<Text>().text = niceTime;
                     }
                 }
 			}
@@ -294,17 +294,17 @@ public class ScoreScreen : MonoBehaviour
 				// Get the minutes
 				int minutes = Mathf.FloorToInt(yourTime / 60F); // "time" is time in seconds
 				// Get the seconds
-				float seconds2 = yourTime - (minutes * 60);
-				while (seconds2 > 60F) {
-					seconds2 -= 60F;
+				float seconds = yourTime - (minutes * 60);
+				while (seconds > 60F) {
+					seconds -= 60F;
 					minutes++;
 				}
-				string deci2 = "";
-				if (seconds2 < 10) deci2 = "0" + seconds2.ToString("F2");
-				else deci2 = seconds2.ToString("F2");
-				string niceTime2 = minutes + ":" + deci2;
-				text.text = niceTime2;
-                PlayerBestTimeText.GetComponent<Text>().text = niceTime2;
+				string deci = "";
+				if (seconds < 10) deci = "0" + seconds.ToString("F2");
+				else deci = seconds.ToString("F2");
+				string niceTime = minutes + ":" + deci;
+				text.text = niceTime;
+                PlayerBestTimeText.GetComponent<Text>().text = niceTime;
             }
 		}
 
@@ -322,16 +322,16 @@ public class ScoreScreen : MonoBehaviour
 					// Get the minutes
 					int minutes = Mathf.FloorToInt(BronzeTime / 60F); // "time" is time in seconds
 																   // Get the seconds
-					float seconds2 = BronzeTime - (minutes * 60);
-					while (seconds2 > 60F) {
-						seconds2 -= 60F;
+					float seconds = BronzeTime - (minutes * 60);
+					while (seconds > 60F) {
+						seconds -= 60F;
 						minutes++;
 					}
-					string deci2 = "";
-					if (seconds2 < 10) deci2 = "0" + seconds2.ToString("F2");
-					else deci2 = seconds2.ToString("F2");
-					string niceTime2 = minutes + ":" + deci2;
-					BronzeText.text = niceTime2;
+					string deci = "";
+					if (seconds < 10) deci = "0" + seconds.ToString("F2");
+					else deci = seconds.ToString("F2");
+					string niceTime = minutes + ":" + deci;
+					BronzeText.text = niceTime;
 				}
             }
 
@@ -345,16 +345,16 @@ public class ScoreScreen : MonoBehaviour
 					// Get the minutes
 					int minutes = Mathf.FloorToInt(SilverTime / 60F); // "time" is time in seconds
 																	   // Get the seconds
-					float seconds2 = SilverTime - (minutes * 60);
-					while (seconds2 > 60F) {
-						seconds2 -= 60F;
+					float seconds = SilverTime - (minutes * 60);
+					while (seconds > 60F) {
+						seconds -= 60F;
 						minutes++;
 					}
-					string deci2 = "";
-					if (seconds2 < 10) deci2 = "0" + seconds2.ToString("F2");
-					else deci2 = seconds2.ToString("F2");
-					string niceTime2 = minutes + ":" + deci2;
-					text.text = niceTime2;
+					string deci = "";
+					if (seconds < 10) deci = "0" + seconds.ToString("F2");
+					else deci = seconds.ToString("F2");
+					string niceTime = minutes + ":" + deci;
+					text.text = niceTime;
 				}
             }
 
@@ -368,16 +368,16 @@ public class ScoreScreen : MonoBehaviour
 					// Get the minutes
 					int minutes = Mathf.FloorToInt(GoldTime / 60F); // "time" is time in seconds
 																	   // Get the seconds
-					float seconds2 = GoldTime - (minutes * 60);
-					while (seconds2 > 60F) {
-						seconds2 -= 60F;
+					float seconds = GoldTime - (minutes * 60);
+					while (seconds > 60F) {
+						seconds -= 60F;
 						minutes++;
 					}
-					string deci2 = "";
-					if (seconds2 < 10) deci2 = "0" + seconds2.ToString("F2");
-					else deci2 = seconds2.ToString("F2");
-					string niceTime2 = minutes + ":" + deci2;
-					text.text = niceTime2;
+					string deci = "";
+					if (seconds < 10) deci = "0" + seconds.ToString("F2");
+					else deci = seconds.ToString("F2");
+					string niceTime = minutes + ":" + deci;
+					text.text = niceTime;
 				}
             }
 
@@ -391,16 +391,16 @@ public class ScoreScreen : MonoBehaviour
 					// Get the minutes
 					int minutes = Mathf.FloorToInt(DevTime / 60F); // "time" is time in seconds
 																	   // Get the seconds
-					float seconds2 = DevTime - (minutes * 60);
-					while (seconds2 > 60F) {
-						seconds2 -= 60F;
+					float seconds = DevTime - (minutes * 60);
+					while (seconds > 60F) {
+						seconds -= 60F;
 						minutes++;
 					}
-					string deci2 = "";
-					if (seconds2 < 10) deci2 = "0" + seconds2.ToString("F2");
-					else deci2 = seconds2.ToString("F2");
-					string niceTime2 = minutes + ":" + deci2;
-					text.text = niceTime2;
+					string deci = "";
+					if (seconds < 10) deci = "0" + seconds.ToString("F2");
+					else deci = seconds.ToString("F2");
+					string niceTime = minutes + ":" + deci;
+					text.text = niceTime;
 				}
             }
         }
