@@ -151,13 +151,13 @@ public class ScoreScreen : MonoBehaviour
     }
 
     private void UpdateBackgroundMedal(EndLevelScoring score, float yourTime, MedalAwarder.Medal BestMedal) {
-        Image rawImage = newMedalImage.GetComponent<Image>();
-        if (rawImage != null){
-            Sprite selectedTexture = SelectMedalImage(BestMedal);
+        Image medalImage = newMedalImage.GetComponent<Image>();
+        if (medalImage != null){
+            Sprite selectedSprite = SelectMedalImage(BestMedal);
 
-            if (selectedTexture != null){
+            if (selectedSprite != null){
                 Debug.Log("ScoreScreen.cs - Best medal image found");
-                rawImage.sprite = selectedTexture;
+                medalImage.sprite = selectedSprite;
             } else {
                 Debug.Log("ScoreScreen.cs - BestMedalTexture was null");
                 NoMedalProgressImage.SetActive(true);
