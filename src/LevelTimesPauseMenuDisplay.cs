@@ -150,13 +150,13 @@ public class LevelTimesPauseMenuDisplay : MonoBehaviour
 
 
 
-        MedalTimeEnum times2 = MedalAwarder.GetMedalsOfLevel(CurrentLevelName);
+        MedalTimeEnum medalTimes = MedalAwarder.GetMedalsOfLevel(CurrentLevelName);
 
 		// With no medal times for this level, all four medal rows are hidden and the "no times"
 		// notice is shown in their place.
-		if(times2 != null)
+		if(medalTimes != null)
 		{
-			BronzeTime = times2.Bronze;
+			BronzeTime = medalTimes.Bronze;
 			//Display the current times available.
 			if(BronzeTimeText != null)
 			{
@@ -185,7 +185,7 @@ public class LevelTimesPauseMenuDisplay : MonoBehaviour
 			}	
 
 
-			SilverTime = times2.Silver;
+			SilverTime = medalTimes.Silver;
 			if(SilverTimeText != null)
 			{
 				Text SilverTimeTextBox = SilverTimeText.GetComponent<Text>();
@@ -213,7 +213,7 @@ public class LevelTimesPauseMenuDisplay : MonoBehaviour
 			}	
 
 
-			GoldTime = times2.Gold;
+			GoldTime = medalTimes.Gold;
 			if(GoldTimeText != null)
 			{
 				Text GoldTimeTextBox = GoldTimeText.GetComponent<Text>();
@@ -242,7 +242,7 @@ public class LevelTimesPauseMenuDisplay : MonoBehaviour
 
 
 
-			DevTime = times2.Dev;
+			DevTime = medalTimes.Dev;
 			if(DevTimeText != null)
 			{
 				Text DevTimeTextBox = DevTimeText.GetComponent<Text>();
