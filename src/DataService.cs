@@ -10,8 +10,7 @@ public class DataService
     public DataService(string dbName)
     {
         var dbPath = string.Format (@"{0}/{1}", Application.persistentDataPath, dbName);
-        string path = dbPath;
-        dbConnection = new SQLiteConnection(path, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, false);
+        dbConnection = new SQLiteConnection(dbPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, false);
         dbFileName = dbName;
     }
 
@@ -48,10 +47,10 @@ public class DataService
 
     public IEnumerable<TestType> GetTestTableWhereBeginningWithF()
     {
-        var custTable = dbConnection.Table<TestType>();
-        var custQuery = custTable.Where(x => x.Name.StartsWith("F"));
+        var table = dbConnection.Table<TestType>();
+        var query = table.Where(x => x.Name.StartsWith("F"));
 
-        return custQuery;
+        return query;
     }
 
     public IEnumerable<HighScoreType> GetTopTimes(string aLevelName, int amount)
@@ -63,9 +62,7 @@ public class DataService
         tab = tab.Where (y => y.ScoreTime > 0);
         // Ascending order puts the fastest lap first; Take then keeps at most amount rows.
         tab = tab.OrderBy (score => score.ScoreTime);
-        var ien = tab.Take (amount);
-
-        return ien;
+        return tab.Take (amount);
     }
 
     public IEnumerable<HighScoreType> GetTopScores(string aLevelName, int amount)
@@ -76,29 +73,25 @@ public class DataService
         // and drop out.
         tab = tab.Where (y => y.ScorePoints > 0);
         tab = tab.OrderByDescending (score => score.ScorePoints);
-        var ien = tab.Take (amount);
-
-        return ien;
+        return tab.Take (amount);
     }
 
     public int GetLastAddedHighScoreId()
     {
         // Throws when the table has no rows, since First is called on an empty result; callers
         // need at least one stored score.
-        var foo = dbConnection.Table<HighScoreType>().OrderByDescending(x => x.Id).First();
-
-        return foo.Id;
+        return dbConnection.Table<HighScoreType>().OrderByDescending(x => x.Id).First().Id;
     }
 
     public HighScoreType GetLastAddedHighScoreByLevel(string levelName)
     {
-        var custTable = dbConnection.Table<HighScoreType>();
-        var custQuery = custTable.Where(x => x.LevelName.Equals(levelName));
+        var table = dbConnection.Table<HighScoreType>();
+        var query = table.Where(x => x.LevelName.Equals(levelName));
 
         // An empty match returns null rather than throwing from First.
-        if (custQuery.Count() > 0)
+        if (query.Count() > 0)
         {
-            return custQuery.OrderByDescending(x => x.Id).First();
+            return query.OrderByDescending(x => x.Id).First();
         }
         else
         {
@@ -129,8 +122,8 @@ public class DataService
         // index plus one, e.g. index 0 gives rank 1.
         while (found == false && i < tab.Count())
         {
-            HighScoreType curPerson = tab.ElementAt(i);
-            if (curPerson.Id == id)
+            HighScoreType curScore = tab.ElementAt(i);
+            if (curScore.Id == id)
             {
                 found = true;
                 return i + 1;
@@ -161,10 +154,10 @@ WHERE levelName = ?
 
     public IEnumerable<SectorSaveType> LoadSectorTimes(string aLevelName)
     {
-        var custTable = dbConnection.Table<SectorSaveType>();
-        var custQuery = custTable.Where(x => x.levelName.Equals(aLevelName));
+        var table = dbConnection.Table<SectorSaveType>();
+        var query = table.Where(x => x.levelName.Equals(aLevelName));
 
-        return custQuery;
+        return query;
     }
 
 }
