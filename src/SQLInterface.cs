@@ -50,7 +50,7 @@ public static class SQLInterface
     { 
         UseHighScoresTable ();
 
-        HighScoreType person = new HighScoreType
+        HighScoreType highScore = new HighScoreType
         {
             PlayerName = aPlayerName,
             LevelName = aLevelName,
@@ -59,7 +59,7 @@ public static class SQLInterface
             RandomSeed = aRandomSeed
         };
 
-        int insCount = _dataService.Insert(person);
+        int insCount = _dataService.Insert(highScore);
         return insCount == 1;
     }
 
