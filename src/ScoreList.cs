@@ -85,7 +85,7 @@ public class ScoreList : MonoBehaviour {
         foreach (LeaderboardEntry_t entry in leaderboardEntries) {
             string friendName = SteamFriends.GetFriendPersonaName(entry.m_steamIDUser) ;
             // Steam LB scores are multiplied by 1000
-            score = (float)entry.m_nScore / 1000f;
+            score = entry.m_nScore / 1000f;
 
             bool isThisPlayer = false;
             if (entry.m_steamIDUser.Equals(SteamUser.GetSteamID())) isThisPlayer = true;
@@ -94,7 +94,7 @@ public class ScoreList : MonoBehaviour {
         }
 
         // Add more information regardinng the player's score
-        score = (float)playerLeaderboardInfo.m_nScore / 1000f;
+        score = playerLeaderboardInfo.m_nScore / 1000f;
         // A zero m_bScoreChanged means the upload did not replace the stored best, so the score
         // shown is the older one.
         bool showOlderScore = playerLeaderboardInfo.m_bScoreChanged == 0;
@@ -123,8 +123,7 @@ public class ScoreList : MonoBehaviour {
         string printed = seconds.ToString("F2");
         if (printed.Length < 5) deci = "0" + printed;
         else deci = printed;
-        string niceTime = minutes + ":" + deci;
-        return niceTime;
+        return minutes + ":" + deci;
     }
     /// <summary>
     /// Example: 83.456 gives TimeSpan seconds "23", a fraction of 0.456 formatted as "0.46" with
