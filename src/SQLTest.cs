@@ -26,12 +26,12 @@ public class SQLTest : MonoBehaviour
         _dataService.DropTable<TestType>();
         _dataService.CreateTable<TestType>();
 
-        TestType Type = new TestType
+        TestType row = new TestType
         {
             Name = "pants"
         };
 
-        _dataService.Insert(Type);
+        _dataService.Insert(row);
 
         _dataService.InsertAll(new[]{
             new TestType{
@@ -104,9 +104,9 @@ public class SQLTest : MonoBehaviour
     private void PrintMedalLevelNames()
     {
         Debug.Log("Getting medal times");
-        Dictionary<string, MedalTimeEnum> Dictionary = MedalAwarder.GetMedalTimesDictionary();
+        Dictionary<string, MedalTimeEnum> medalTimes = MedalAwarder.GetMedalTimesDictionary();
         Debug.Log("Printing all levels through medal times");
-        foreach (KeyValuePair<string, MedalTimeEnum> item in Dictionary)
+        foreach (KeyValuePair<string, MedalTimeEnum> item in medalTimes)
         {
             Debug.Log(item.Key);
         }
