@@ -322,15 +322,15 @@ public class PlayerProgressManager : MonoBehaviour {
     void UpdateBonusLevelProgress() {
         // Integer division happens before the floor: 11 story levels gives 11/4 = 2, times 4 = 8
         // bonus levels.
-        float sectorsShouldHave = Mathf.Floor(StoryLevelsUnlockedCount() / 4) * 4;
-        if(sectorsShouldHave > bonusLevelsUnlocked) {
+        float bonusLevelsShouldHave = Mathf.Floor(StoryLevelsUnlockedCount() / 4) * 4;
+        if(bonusLevelsShouldHave > bonusLevelsUnlocked) {
             // Unlocks from bonus index 0 each time, so levels already unlocked are set again with
             // no harm.
-            for(int i = 0; i < sectorsShouldHave; i++) {
+            for(int i = 0; i < bonusLevelsShouldHave; i++) {
                 UnlockBonusLevel(i);
             }
             ScheduleNotification("Bonus Levels Unlocked");
-            bonusLevelsUnlocked = (int)sectorsShouldHave;
+            bonusLevelsUnlocked = (int)bonusLevelsShouldHave;
             SaveProgress();
         }
     }
