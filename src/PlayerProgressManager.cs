@@ -422,8 +422,8 @@ public class PlayerProgressManager : MonoBehaviour {
         // Snaps to the hidden x first so the tween always slides in from off screen.
         SetPopupPosition(popup, popupHidePosition);
 
-        GoTweenConfig transaction = new GoTweenConfig().position(newPosition, false).setEaseType(GoEaseType.BackOut);
-        var tween = new GoTween(popup.transform, transitionDuration, transaction);
+        GoTweenConfig tweenConfig = new GoTweenConfig().position(newPosition, false).setEaseType(GoEaseType.BackOut);
+        var tween = new GoTween(popup.transform, transitionDuration, tweenConfig);
         
         Go.addTween(tween);
     }
@@ -433,10 +433,10 @@ public class PlayerProgressManager : MonoBehaviour {
 
         // The popup is deactivated only when the tween finishes, so it stays in use while sliding
         // out.
-        GoTweenConfig transaction = new GoTweenConfig().position(newPosition, false).setEaseType(GoEaseType.BackIn).onComplete( (tween) => { 
+        GoTweenConfig tweenConfig = new GoTweenConfig().position(newPosition, false).setEaseType(GoEaseType.BackIn).onComplete( (tween) => { 
             OnPopupTransitionOutComplete(popup);
         });
-        var goTween = new GoTween(popup.transform, transitionDuration, transaction);
+        var goTween = new GoTween(popup.transform, transitionDuration, tweenConfig);
 
         Go.addTween(goTween);
     }
