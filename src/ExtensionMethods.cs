@@ -9,12 +9,9 @@ public static class ExtensionMethods {
 	/// components.
 	/// </summary>
 	public static Vector3 GetDirection(this Vector3 startPoint, Vector3 endPoint) {
-		Vector3 direction;
 		Vector3 diff = endPoint - startPoint;
 		float magnitude = diff.magnitude;
-		direction = diff / magnitude;
-
-		return direction;
+		return diff / magnitude;
 	}
 
 	/// <summary>
