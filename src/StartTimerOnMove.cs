@@ -35,8 +35,7 @@ public class StartTimerOnMove : MonoBehaviour
     {
         // Checks only if a level timer or a speedrun exists and has not started yet. With neither
         // present, no movement check runs.
-        bool shouldCheckMove = (levelTimer != null && !levelTimer.TimerStarted()) || (speedrun != null && !speedrun.HasSpeedrunStarted());
-        return shouldCheckMove;
+        return (levelTimer != null && !levelTimer.TimerStarted()) || (speedrun != null && !speedrun.HasSpeedrunStarted());
     }
 
     IEnumerator CheckIfPlayerHasMoved()
