@@ -23,8 +23,7 @@ public class SpeedrunCreatorUI : MonoBehaviour {
     private SpeedrunLevelOrderGenerator CreateSpeedrunObject()
     {
         GameObject go = Instantiate(SpeedrunGeneratorPrefab);
-        SpeedrunLevelOrderGenerator slog = go.GetComponent<SpeedrunLevelOrderGenerator>();
-        return slog;
+        return go.GetComponent<SpeedrunLevelOrderGenerator>();
     }
 
     public void CreateStandardSpeedrun()
