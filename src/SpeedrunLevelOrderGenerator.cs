@@ -227,8 +227,7 @@ public class SpeedrunLevelOrderGenerator : MonoBehaviour
 
     private List<string> GetAllLevels()
     {
-        List<string> allLevels = LevelNames.GetStoryLevelNames().Concat(LevelNames.GetBonusLevelNames()).ToList();
-        return allLevels;
+        return LevelNames.GetStoryLevelNames().Concat(LevelNames.GetBonusLevelNames()).ToList();
     }
 
     private List<string> RandomizeWithSeed(List<string> levels, string seed)
@@ -258,8 +257,7 @@ public class SpeedrunLevelOrderGenerator : MonoBehaviour
     {
        // Sorting by a random key per element shuffles the list; the rng is consumed in order,
        // which keeps a seed's result fixed.
-       List<string> randomized = levels.OrderBy(x => rng.Next()).ToList();
-       return randomized;
+       return levels.OrderBy(x => rng.Next()).ToList();
     }
 
     public void EndSpeedrun()
