@@ -268,9 +268,7 @@ public class ScoreScreenSpeedrun : MonoBehaviour
             return;
         }
 
-        string text = ScoreList.ToMinuteSecondsFromSeconds(medalTime);
-
-        medalText.text = text;
+        medalText.text = ScoreList.ToMinuteSecondsFromSeconds(medalTime);
     }
 
     /// <summary>
