@@ -142,8 +142,8 @@ public static class SteamLeaderboards
 
         // The meaning of rangeStart and rangeEnd depends on requestType. Global requests use
         // absolute ranks, and around-user requests use offsets from the user's entry.
-        var orderedTop10ScoreApiCall = SteamUserStats.DownloadLeaderboardEntries(currentLeaderboard, requestType, rangeStart, rangeEnd);
-        downloadScoreResult.Set(orderedTop10ScoreApiCall, OnLeaderboardDownloadResult);
+        var handle = SteamUserStats.DownloadLeaderboardEntries(currentLeaderboard, requestType, rangeStart, rangeEnd);
+        downloadScoreResult.Set(handle, OnLeaderboardDownloadResult);
     }
 
     static void OnLeaderboardDownloadResult(LeaderboardScoresDownloaded_t pCallback, bool failure)
