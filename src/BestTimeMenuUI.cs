@@ -74,7 +74,7 @@ public class BestTimeMenuUI : MonoBehaviour
                     // Formats as m:ss.ff, e.g. 75.456 gives 1 minute and 15.456 s, shown as
                     // "1:15.46".
                     int minutes = Mathf.FloorToInt(bestTime / 60);
-                    float seconds = (bestTime - ((float)minutes * 60));
+                    float seconds = (bestTime - (minutes * 60));
 
                     string secondsString;
                     // Zero-pads seconds under ten, so 65.3 shows as "1:05.30" and not "1:5.30".
