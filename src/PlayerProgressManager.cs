@@ -322,15 +322,15 @@ public class PlayerProgressManager : MonoBehaviour {
     void UpdateBonusLevelProgress() {
         // Integer division happens before the floor: 11 story levels gives 11/4 = 2, times 4 = 8
         // bonus levels.
-        float sectorsShouldHave = Mathf.Floor(StoryLevelsUnlockedCount() / 4) * 4;
-        if(sectorsShouldHave > bonusLevelsUnlocked) {
+        float bonusLevelsShouldHave = Mathf.Floor(StoryLevelsUnlockedCount() / 4) * 4;
+        if(bonusLevelsShouldHave > bonusLevelsUnlocked) {
             // Unlocks from bonus index 0 each time, so levels already unlocked are set again with
             // no harm.
-            for(int i = 0; i < sectorsShouldHave; i++) {
+            for(int i = 0; i < bonusLevelsShouldHave; i++) {
                 UnlockBonusLevel(i);
             }
             ScheduleNotification("Bonus Levels Unlocked");
-            bonusLevelsUnlocked = (int)sectorsShouldHave;
+            bonusLevelsUnlocked = (int)bonusLevelsShouldHave;
             SaveProgress();
         }
     }
@@ -422,8 +422,8 @@ public class PlayerProgressManager : MonoBehaviour {
         // Snaps to the hidden x first so the tween always slides in from off screen.
         SetPopupPosition(popup, popupHidePosition);
 
-        GoTweenConfig transaction = new GoTweenConfig().position(newPosition, false).setEaseType(GoEaseType.BackOut);
-        var tween = new GoTween(popup.transform, transitionDuration, transaction);
+        GoTweenConfig tweenConfig = new GoTweenConfig().position(newPosition, false).setEaseType(GoEaseType.BackOut);
+        var tween = new GoTween(popup.transform, transitionDuration, tweenConfig);
         
         Go.addTween(tween);
     }
@@ -433,10 +433,10 @@ public class PlayerProgressManager : MonoBehaviour {
 
         // The popup is deactivated only when the tween finishes, so it stays in use while sliding
         // out.
-        GoTweenConfig transaction = new GoTweenConfig().position(newPosition, false).setEaseType(GoEaseType.BackIn).onComplete( (tween) => { 
+        GoTweenConfig tweenConfig = new GoTweenConfig().position(newPosition, false).setEaseType(GoEaseType.BackIn).onComplete( (tween) => { 
             OnPopupTransitionOutComplete(popup);
         });
-        var goTween = new GoTween(popup.transform, transitionDuration, transaction);
+        var goTween = new GoTween(popup.transform, transitionDuration, tweenConfig);
 
         Go.addTween(goTween);
     }
