@@ -113,8 +113,7 @@ public class SuperSticky : SuperChargedPower
 
         Quaternion startingRotation = rotationHelper.transform.localRotation;
 
-        // A 90 degree turn about the ring's
-        // forward axis, as turned for its direction, applied on top of the current helper rotation.
+        // A 90 degree turn about the ring's forward axis, as turned for its direction, applied on top of the current helper rotation.
         Quaternion endRotation = Quaternion.AngleAxis(90, GetTargetDirection());
         endRotation *= startingRotation;
 
